@@ -1,0 +1,12 @@
+namespace Server.Events
+{
+    public class LoadSettingsResultEvent : BaseEventArgs
+    {
+        public bool Sucess;
+
+        public LoadSettingsResultEvent(bool sucess)
+        {
+            Sucess = sucess;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Server.Events
+{
+    public class RobotStateEvent : BaseEventArgs
+    {        
+        public RobotStateEvent()
+        {
+        }
+    }
+}
