@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Security.Cryptography;
-using GlobalVariables;
+using static Server.GlobalVariables;
 using System.Text;
 using System.Threading.Tasks;
 using System.IO;

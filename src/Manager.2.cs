@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Server.Events;
-using ServerInterface.SharedTypes;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using Atlassian.Jira;
 using Server.API;
 using Server.Events;
 using System;

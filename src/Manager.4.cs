@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
-using Server.Listener;
 using Server.API;
 using Server.Events;
 using static Server.GlobalVariables;
@@ -19,8 +18,6 @@ using static Server.GlobalFunctions;
 using Newtonsoft.Json;
 using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Win32;
-using Atlassian.Jira;
-using Common;
 
 
 

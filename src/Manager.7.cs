@@ -10,7 +10,6 @@
  */
 using Server.Events;
 using Server.Properties;
-using STMProgrammer;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -26,8 +25,7 @@ using System.Management;
 using System.IO.Compression;
 using Newtonsoft.Json.Linq;
 using Server.API;
-using static GlobalVariables;
-using static Server.STMFileProgrammer;
+using static Server.GlobalVariables;
 using System.Threading.Tasks;
 namespace Server
 {

@@ -12,7 +12,7 @@ using Server.API;
 using System.Net;
 using System.Configuration;
 using System.Reflection;
-using static GlobalVariables;
+using static Server.GlobalVariables;
 using SW_Version_Programmer;
 using System.Management;
 using System.IO.Ports;

@@ -22,17 +22,12 @@ using System.Runtime.CompilerServices;
 using System.Security;
 using System.Security.Principal;
 using System.Threading;
-using core;
 using Server.API;
 using Server.Data_History;
 using Server.Events;
 using Server.Properties;
-using Server.UserComponents;
-using STM.DagaScript;
-using STM.DagaScript.Enums;
-using STM.DagaScript.Interfaces;
-using static Server.API.AteAPI;
-using static Server.API.DockingStationAPI;
+using static Server.AteAPI;
+using static Server.DockingStationAPI;
 using static Server.GlobalVariables;
 
 namespace Server

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Diagnostics;
-using Atlassian.Jira;
 using System.Threading;
 using System.IO.Ports;
 using Microsoft.Win32;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
-using static GlobalVariables;
+using static Server.GlobalVariables;
 using static Server.Manager;
 
 namespace Server

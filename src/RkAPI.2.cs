@@ -1,6 +1,6 @@
 namespace Server
 {
-    public class RkAPI : RobotAPI
+    public partial class RkAPI : RobotAPI
     {
         //  ========================== Robot Response Packet Arrival Processing ==================
         public override void Analyze_incoming_telemetry_message(byte[] incoming_packet, int message_size, int packet_type,

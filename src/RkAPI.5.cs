@@ -5,8 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.IO.Compression;
-using ToolsServer;
-using static GlobalVariables;
+using static Server.GlobalVariables;
 
 
 namespace Server

@@ -1,4 +1,3 @@
-using Atlassian.Jira;
 
 namespace Server
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Data;
 using System.Linq;
-using Atlassian.Jira;
 using System.IO.Compression;
 using System.Reflection;
 

@@ -1,4 +1,3 @@
-using Atlassian.Jira;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static GlobalVariables;
+using static Server.GlobalVariables;
 using System.Diagnostics;
 
 

@@ -1,4 +1,4 @@
-using static Server.API.RobotAPI;
+using static Server.RobotAPI;
 
 namespace Server.Events
 {
