@@ -736,7 +736,7 @@ namespace Server
             Get_robot_eeprom_parameter_by_index((short)Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_ENABLE_GSM"), 2, false);
 
             // get debug methods from robot
-            Byte Debug_methods = Get_debug_bitmap();
+            int Debug_methods = (int)Get_debug_bitmap();
             Publish(new EepromParameterResponseEvent((short)Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP"), Debug_methods, "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP"));
 
             Robot_check_calibration_state();

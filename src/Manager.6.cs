@@ -37,7 +37,7 @@ namespace Server
 
                 if (Server.Properties.Settings.Default.Last_used_com_ports.Count == 0)
                 {
-                    if (Robot_api.Communication_device.Get_ports_name().Count > 0)
+                    if (Robot_api != null && Robot_api.Communication_device.Get_ports_name().Count > 0)
                         Server.Properties.Settings.Default.Last_used_com_ports.Add(Robot_api.Communication_device.Get_ports_name()[0].ToString());
                     else
                         Server.Properties.Settings.Default.Last_used_com_ports.Add("COM1");
@@ -463,8 +463,8 @@ namespace Server
                 Robot_api.Communication_device.Close("Remote_access"); 
                 Devices[0].Connection_type = ConnectionType.Serial_port;
                 Robot_api.Set_Connection_Type(Devices[0].Connection_type);
-                Robot_enable_keep_alive();
-                Robot_reset_sleep_counter();
+                Robot_enable_keep_alive(true);
+                Robot_reset_sleep_counter(true);
                 Set_robot_type(RobotType.None);
                 Search_robot_enable = true;
             }

@@ -450,6 +450,7 @@ namespace Server
         }
 
         #region Catch exception
+        public static void Catch_exception(Exception ex, string caller_name, string error_description) => Catch_exception(ex, caller_name, 0, error_description);
         /// <summary>
         /// The caller's method name and line are filled in automatically at each call site.
         /// Exceptions from the four named methods are dropped silently. All others become one log
@@ -639,7 +640,7 @@ namespace Server
 
         #endregion
         //Method that move all the data which has in the massager_file to the main file and the empty the message list
-        public static void Add_line_to_log_file(string header, string data)
+        public static void Add_line_to_log_file(string header, string data = "")
         {
             try
             {

@@ -107,7 +107,7 @@ namespace Server
                 case (int)DeviceType.Ate:
                     return "Server.AteAPI";
                 case (int)DeviceType.Docking_station:
-                    return "Server.DockingStationApi";
+                    return "Server.DockingStationAPI";
                 default:
                     return "";
             }

@@ -213,11 +213,11 @@ namespace Server
 
 		static Manager()
 		{
-			Connection_handler_thread.Start();
-			Background_tasks_handler_thread.Start();
 			Robot_connection_thread_pause_event.Reset();
 			Close_app_auto_reset_event.Reset();
 			Client_up_pause_event.Reset();
+			Connection_handler_thread.Start();
+			Background_tasks_handler_thread.Start();
 			Clear_notification();
 			Check_for_user_setting_exist();
 			Validate_local_Folders();

@@ -168,6 +168,22 @@ namespace Server
             final_test
         }
 
+        // option byte of an incoming BIT message: Stop answers a stop/query request (type 2, as sent by Get_calibrations_state)
+        public enum BitOption
+        {
+            Stop = 2,
+        }
+
+        // state byte of an incoming BIT message (0..4 like BIT_STATE_IDLE..BIT_STATE_FAILURE: 3 is reported as passed, 4 as failed)
+        public enum BitState
+        {
+            BIT_STANDBY,
+            BIT_COMPLETE_SUCCESSFULLY,
+            BIT_USER_MESSAGE,
+            BIT_FAILED,
+            BIT_NOT_FULLY_COMPLETED,
+        }
+
         public enum Bluetooth_operation_mode
         {
             communication_mode = 0,

@@ -447,7 +447,7 @@ namespace Server
         /// <summary>
         /// Find_robot
         /// </summary>
-        public RobotType Find_robot(string port)
+        public RobotType Find_robot(string port = null)
         {
             Communication_device.Discard_in_buffer();
             Stopwatch stopWatch = new Stopwatch();
@@ -1212,6 +1212,16 @@ namespace Server
                     return RobotType.None;
             }
             return found_robot;
+        }
+
+        /// <summary>
+        /// Robot_get_rom_crc, sends message to get the robot ROM CRC (Response_info[rom_memory_test]).
+        /// </summary>
+        public virtual bool Robot_get_rom_crc(bool wait_for_ack, int max_waiting_time)
+        {
+            Get_rom_crc_reset_event.Reset();
+            Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("rom_memory_test", DeviceType.Robot), 0, 0, null, 0, 0, 30));
+            return !wait_for_ack || Get_rom_crc_reset_event.WaitOne(max_waiting_time);
         }
 
         /// <summary>

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Threading;
+
+namespace Server
+{
+    /// <summary>
+    /// Serial-port link. Mono raises no SerialPort.DataReceived, so each opening starts a read thread bound to
+    /// that opening's stream; the thread ends when the port is closed (the stream is disposed).
+    /// </summary>
+    public class ComPort : CommunicationType
+    {
+        private const int BAUD_RATE = 115200;
+        private const int READ_TIMEOUT = 100;
+        private static readonly List<string> locked_ports = new List<string>();
+        private readonly SerialPort serial_port = new SerialPort() { BaudRate = BAUD_RATE, ReadTimeout = READ_TIMEOUT };
+
+        public ComPort(AutoResetEvent incoming_auto_reset_event) : base(incoming_auto_reset_event)
+        {
+        }
+
+        /// <summary>
+        /// Update_port_parameters, every device and robot type uses the same line settings (BAUD_RATE, 8N1).
+        /// </summary>
+        public override bool Update_port_parameters(string port_name, GlobalVariables.DeviceType device_type, GlobalVariables.RobotType robot_type)
+        {
+            if (string.IsNullOrEmpty(port_name))
+                return false;
+            Update_port_name(port_name);
+            return true;
+        }
+
+        public override void Update_port_name(string port_name)
+        {
+            lock (serial_port)
+            {
+                if (serial_port.PortName == port_name)
+                    return;
+                if (serial_port.IsOpen)
+                    serial_port.Close();
+                serial_port.PortName = port_name;
+            }
+        }
+
+        public override bool Open()
+        {
+            lock (serial_port)
+            {
+                if (!serial_port.IsOpen)
+                {
+                    serial_port.Open();
+                    Stream stream = serial_port.BaseStream;
+                    new Thread(() => Read_port(stream)) { IsBackground = true, Name = "ComPort read thread" }.Start();
+                }
+                return serial_port.IsOpen;
+            }
+        }
+
+        private void Read_port(Stream stream)
+        {
+            byte[] buffer = new byte[GlobalVariables.MAX_INCOMING_PACKET_SIZE];
+            while (true)
+            {
+                int count;
+                try
+                {
+                    count = stream.Read(buffer, 0, buffer.Length);
+                }
+                catch (TimeoutException)
+                {
+                    continue;
+                }
+                catch (Exception) // port closed
+                {
+                    return;
+                }
+                if (count > 0)
+                    Add_incoming_bytes(buffer, count);
+            }
+        }
+
+        public override bool Close(string caller_name = null)
+        {
+            lock (serial_port)
+            {
+                if (serial_port.IsOpen)
+                {
+                    serial_port.Close();
+                    Manager.Add_line_to_log_file("Close Com Port", serial_port.PortName + ", caller_name - " + caller_name);
+                }
+                return !serial_port.IsOpen;
+            }
+        }
+
+        public override bool Is_open()
+        {
+            return serial_port.IsOpen;
+        }
+
+        public override void Write(byte[] buffer, int offset, int count)
+        {
+            try
+            {
+                serial_port.Write(buffer, offset, count);
+            }
+            catch (Exception e) // closed meanwhile; runs on RobotAPI's outgoing thread, which must not die
+            {
+                Manager.Catch_exception(e);
+            }
+        }
+
+        public override void Discard_in_buffer()
+        {
+            if (serial_port.IsOpen)
+                serial_port.DiscardInBuffer();
+        }
+
+        public override void Add_new_locked_comport(string port_name)
+        {
+            lock (locked_ports)
+            {
+                if (!locked_ports.Contains(port_name))
+                    locked_ports.Add(port_name);
+            }
+        }
+
+        /// <summary>
+        /// Get_ports_name, the serial ports of the machine less the ports found locked by another program.
+        /// </summary>
+        public override List<string> Get_ports_name()
+        {
+            lock (locked_ports)
+            {
+                return SerialPort.GetPortNames().Where(port => !locked_ports.Contains(port)).ToList();
+            }
+        }
+
+        public override string Get_port_name()
+        {
+            return serial_port.PortName;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Server.Events
+{
+    public class MainboardReplecementEvent : BaseEventArgs
+    {
+        public string Message;
+
+        public MainboardReplecementEvent(string message)
+        {
+            Message = message;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Server.Events
+{
+    public class RobotResponseEvent : BaseEventArgs
+    {
+        public RobotResponseEvent()
+        {
+        }
+    }
+}
