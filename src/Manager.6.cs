@@ -22,7 +22,7 @@ namespace Server
             string com_port = string.Empty;
             try
             {
-                if (Server.Properties.Settings.Default.update_version_baud_rate == null)
+                if (string.IsNullOrEmpty(Server.Properties.Settings.Default.update_version_baud_rate))
                 {
                     Server.Properties.Settings.Default.update_version_baud_rate = "19200";
                     Server.Properties.Settings.Default.Save();
@@ -218,6 +218,7 @@ namespace Server
                 new_settings.Last_used_com_ports = str_list.ToList();
                 new_settings.distance_format_feet = Server.Properties.Settings.Default.distance_format_feet;
                 new_settings.time_format_twelve_hours = Server.Properties.Settings.Default.time_format_twelve_hours;
+                new_settings.Dealer_logo_image_path = Server.Properties.Settings.Default.Dealer_logo_image_path;
                 return new_settings;
             }
             catch (Exception)
@@ -342,6 +343,7 @@ namespace Server
             try
             {
                 ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
+                _ = Server.Properties.Settings.Default.update_version_baud_rate;
             }
             catch (ConfigurationErrorsException ex)
             {

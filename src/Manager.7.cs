@@ -346,6 +346,7 @@ namespace Server
                         File.Copy(dealer_logo_path, Application_local_folder_path + @"Company Settings\" + file_name);
                     Dealer_info.Logo_image_path = dealer_logo_path;
                     Settings.Default.Dealer_logo_image_path = dealer_logo_path;
+                    Server_settings.Dealer_logo_image_path = dealer_logo_path;
                     break;
                 default:
                     return;
@@ -656,7 +657,7 @@ namespace Server
                     // All entries go to one file per run, named after Start_application_date_time.
                     // Every write error is swallowed.
                     File.AppendAllText(Application_local_folder_path + @"Logs\" + Start_application_date_time + ".txt", Log_file_messages[i]);
-                    Log_file_messages.Remove(Log_file_messages[i]);
+                    Log_file_messages.RemoveAt(i--);
                 }
             }
             catch (Exception) { }

@@ -16,7 +16,6 @@ namespace Server.Properties
         }
 
         [UserScopedSetting()]
-        [DefaultSettingValue("19200")]
         public string update_version_baud_rate
         {
             get
