@@ -28,6 +28,8 @@ namespace Example
 
             Thread.Sleep(seconds * 1000);
             Console.WriteLine("Robot info: " + JsonConvert.SerializeObject(Manager.Get_robot_info(), Print_settings));
+            if (Manager.Get_robot_telemetry())
+                Console.WriteLine("Telemetry: " + string.Join(", ", Telemetry_data_dictionary.Select(t => t.Key + "=" + Manager.Get_robot_telemetry_by_index(t.Value))));
             return 0;
         }
 

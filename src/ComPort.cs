@@ -15,8 +15,10 @@ namespace Server
     {
         private const int BAUD_RATE = 115200;
         private const int READ_TIMEOUT = 100;
+        private const string PORT_IN_USE = "Device or resource busy"; // Mono's message for EBUSY (a port is open in one program at a time, stubs/winhost)
         private static readonly List<string> locked_ports = new List<string>();
         private readonly SerialPort serial_port = new SerialPort() { BaudRate = BAUD_RATE, ReadTimeout = READ_TIMEOUT };
+        private Thread read_thread;
 
         public ComPort(AutoResetEvent incoming_auto_reset_event) : base(incoming_auto_reset_event)
         {
@@ -51,9 +53,18 @@ namespace Server
             {
                 if (!serial_port.IsOpen)
                 {
-                    serial_port.Open();
+                    try
+                    {
+                        serial_port.Open();
+                    }
+                    catch (IOException e) when (e.Message == PORT_IN_USE)
+                    {
+                        // a port open in another program: Mono reports the busy device, Windows (and Find_robot) an access denial
+                        throw new UnauthorizedAccessException("Access to the port '" + serial_port.PortName + "' is denied.", e);
+                    }
                     Stream stream = serial_port.BaseStream;
-                    new Thread(() => Read_port(stream)) { IsBackground = true, Name = "ComPort read thread" }.Start();
+                    read_thread = new Thread(() => Read_port(stream)) { IsBackground = true, Name = "ComPort read thread" };
+                    read_thread.Start();
                 }
                 return serial_port.IsOpen;
             }
@@ -89,6 +100,9 @@ namespace Server
                 if (serial_port.IsOpen)
                 {
                     serial_port.Close();
+                    // the read thread ends within its read timeout; wait for it so that it cannot read from a reopened descriptor
+                    if (read_thread != null && read_thread != Thread.CurrentThread)
+                        read_thread.Join(10 * READ_TIMEOUT);
                     Manager.Add_line_to_log_file("Close Com Port", serial_port.PortName + ", caller_name - " + caller_name);
                 }
                 return !serial_port.IsOpen;

@@ -17,10 +17,18 @@ namespace Server
         public AutoResetEvent Incoming_byte_auto_reset_event = new AutoResetEvent(false);
         public int Robot_get_configuration_wait_time = Manager.SHORT_TIME_FOR_ROBOT_RESPONSE;
         private readonly AutoResetEvent incoming_auto_reset_event;
+        // write index of the last link of each reader (its event): RobotAPI makes a new link on every Set_Connection_Type
+        // while its reader keeps its read index, so a new link goes on writing where the one before stopped
+        private static readonly Dictionary<AutoResetEvent, int> last_cyclic_index = new Dictionary<AutoResetEvent, int>();
 
         protected CommunicationType(AutoResetEvent incoming_auto_reset_event)
         {
             this.incoming_auto_reset_event = incoming_auto_reset_event;
+            lock (last_cyclic_index)
+            {
+                if (incoming_auto_reset_event != null && last_cyclic_index.TryGetValue(incoming_auto_reset_event, out int index))
+                    Receive_buffer_cyclic_index = index;
+            }
         }
 
         /// <summary>
@@ -35,6 +43,8 @@ namespace Server
                 index = (index + 1) % GlobalVariables.PC_BUFFER_SIZE;
             }
             Receive_buffer_cyclic_index = index;
+            lock (last_cyclic_index)
+                last_cyclic_index[incoming_auto_reset_event] = index;
             Incoming_byte_auto_reset_event.Set();
             incoming_auto_reset_event.Set();
         }

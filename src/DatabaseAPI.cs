@@ -73,6 +73,11 @@ namespace Server
 
         public abstract DataTable Send_query(string query_string, int timeout_sec = 240);
 
+        /// <summary>
+        /// Runs a query whose values are passed as parameters (name with its @, value); the history loaders use it.
+        /// </summary>
+        public abstract DataTable Send_query(string query_string, Dictionary<string, object> parameters, int timeout_sec = 240);
+
         public abstract string Get_column_type(string table_name, string column_id_name);
 
         public abstract string[] Get_columns_description(string table_name);

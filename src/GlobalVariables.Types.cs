@@ -330,6 +330,8 @@ namespace Server
         /// </summary>
         public class SdFileType
         {
+            public string File_name;
+            public long File_size;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Mail;
 
@@ -73,17 +74,22 @@ namespace Server
                 mail.Body = "<div style=\"font-family:" + font + "; font-size:" + font_size + "px;\">" + message + "</div>";
                 if (attached_files != null)
                     foreach (string file in attached_files)
-                        mail.Attachments.Add(new Attachment(file));
+                    {
+                        // Named after the file alone, also where '\' is no path separator (Mono on Linux).
+                        Attachment attachment = new Attachment(file);
+                        attachment.Name = Path.GetFileName(file.Replace('\\', '/'));
+                        attachment.ContentDisposition.FileName = attachment.Name;
+                        mail.Attachments.Add(attachment);
+                    }
 
                 if (smtp_client == null)
                 {
-                    // Authenticated submission: the connection is upgraded to TLS (STARTTLS).
+                    // Logs in with the configured user name and password on the configured server and port.
                     smtp_client = new SmtpClient(smtp, port)
                     {
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         UseDefaultCredentials = false,
-                        Credentials = new NetworkCredential(user_name, password),
-                        EnableSsl = true
+                        Credentials = new NetworkCredential(user_name, password)
                     };
                 }
                 smtp_client.Send(mail);

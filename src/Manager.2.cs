@@ -145,8 +145,9 @@ namespace Server
         /// <param name="debug_info">Information about the debug type.</param>
         public static void Add_new_debug_line_to_excel_file (DebugInfoType debug_info)
         {
-            if (debug_info != null && Debug_selection_data_to_save != null)
-                Debug_selection_data_to_save.Add(debug_info);
+            if (debug_info != null && Debug_selection_data_to_save != null) // a copy: RobotAPI refills the same table entry with each new row
+                Debug_selection_data_to_save.Add(new DebugInfoType { Debug_name = debug_info.Debug_name, Debug_row_number = debug_info.Debug_row_number, Time_stamp = debug_info.Time_stamp,
+                    Debug_data = debug_info.Debug_data.Select(param => new DebugInfoType.DebugParametersType { Name = param.Name, Value = param.Value, Show_param = param.Show_param }).ToList() });
             if (Enable_excel_file)
                 Robot_background_thread_pause_event.Set();
         }
@@ -243,7 +244,7 @@ namespace Server
             {
                 if (File.Exists(Application_local_folder_path + "Temp\\" + Start_application_date_time + ".txt"))
                 {
-                    Move_File(Application_local_folder_path + "Temp\\" + Start_application_date_time + ".txt", file_path + " \\" + file_name + ".txt", false);
+                    Move_File(Application_local_folder_path + "Temp\\" + Start_application_date_time + ".txt", file_path + "\\" + file_name + ".txt", false);
                     message = "Text File Saved";
                 }
                 else
@@ -346,7 +347,7 @@ namespace Server
                     row_values.Add((param.Value));
                     if (param.Show_param)
                     {
-                        if ((Debug_user_selection_table.Rows.Count == 0) || !(Debug_user_selection_table.Rows[Debug_user_selection_table.Rows.Count - 1]["Time Stamp"] == debug_info_type.Time_stamp))
+                        if ((Debug_user_selection_table.Rows.Count == 0) || !((string)Debug_user_selection_table.Rows[Debug_user_selection_table.Rows.Count - 1]["Time Stamp"] == debug_info_type.Time_stamp))
                         {
                             Debug_user_selection_table.Rows.Add();
                             Debug_user_selection_table.Rows[Debug_user_selection_table.Rows.Count - 1]["Time Stamp"] = debug_info_type.Time_stamp;
@@ -527,9 +528,6 @@ namespace Server
                             freestyle_timestamps[i] = sd_card_date.Add(freestyle_timestamps[i].TimeOfDay);
                         }
                     }
-
-                    if (time_span != new TimeSpan())
-                        freestyle_timestamps.RemoveAll(x => x.Date != sd_card_date.Date);
                 }
 
                 var description_codes =

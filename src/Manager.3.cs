@@ -21,6 +21,7 @@ namespace Server
             {
                 bool removed = false;
                 string debug = fixed_debugs[i];
+                int fixed_index = i; // the Date header row moves i past the Robot/File/Reset Info rows it fixes
                 int debug_index = log_data.IndexOf(debug);
 
                 if (log_data.IndexOf(debug) == 0 && (debug.StartsWith("Robot S/N ")))
@@ -103,9 +104,9 @@ namespace Server
                 }
 
                 if (removed)
-                    fixed_debugs[i] = fixed_debugs[i] + " => " + "Removed.";
+                    fixed_debugs[fixed_index] = fixed_debugs[fixed_index] + " => " + "Removed.";
                 else
-                    fixed_debugs[i] = fixed_debugs[i] + " => " + log_data[debug_index];
+                    fixed_debugs[fixed_index] = fixed_debugs[fixed_index] + " => " + log_data[debug_index];
             }
         }
 

@@ -183,7 +183,7 @@ namespace Server
 
         private static bool Backgrownd_thread_state_is_vaild(BackgroundThreadState requsted_state)
         {
-            if (Backgrownd_thread_state_max_retry == 0)
+            if (Backgrownd_thread_state_max_retry == 0 && requsted_state == Background_thread_state) // skip the state that used up its retries
             {
                 Backgrownd_thread_state_max_retry = 10;
                 return false;
@@ -412,11 +412,13 @@ namespace Server
             else // robot found
             {
                 Devices[(int)DeviceType.Robot] = Robot_api;
+                Testing.Set_Device_under_test(Robot_api, DeviceType.Robot);
                 if (!Robot_api.Communication_device.Is_open())
                 {
                     Robot_api.Communication_device.Open(5, false);
                 }
 
+                Robot_info.Is_connected = true; // the string read below stops at once while not connected
                 Add_line_to_log_file("GET First EEprom String.", "Start");
                 //update robot serial number and mainboard serial number
                 for (int i = 0; i < 20; i++)
@@ -429,7 +431,7 @@ namespace Server
                     Add_line_to_log_file("GET First EEprom String Failed.", i.ToString());
                 }
 
-                if (last_mainboard_serial == null || last_mainboard_serial != Robot_info.Mainboard_serial_number || robot_type == RobotType.None || (robot_type != Robot_info.Robot_type && robot_type != RobotType.None && Robot_info.Robot_type != RobotType.None))
+                if (!Received_all_robot_settings || last_mainboard_serial == null || last_mainboard_serial != Robot_info.Mainboard_serial_number || robot_type == RobotType.None || (robot_type != Robot_info.Robot_type && robot_type != RobotType.None && Robot_info.Robot_type != RobotType.None))
                 {
                     robot_change = true;
                 }

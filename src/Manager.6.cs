@@ -327,10 +327,11 @@ namespace Server
 
         private static bool Is_inside_local_folder(string local_path)
         {
-            string base_path = Path.GetFullPath(string.IsNullOrEmpty(Application_local_folder_path) ? "." : Application_local_folder_path);
+            // '\' is no separator under Mono on Linux: both paths are compared with '/', which either platform reads.
+            string base_path = Path.GetFullPath((string.IsNullOrEmpty(Application_local_folder_path) ? "." : Application_local_folder_path).Replace('\\', '/'));
             if (!base_path.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 base_path += Path.DirectorySeparatorChar;
-            return Path.GetFullPath(local_path).StartsWith(base_path, StringComparison.OrdinalIgnoreCase);
+            return Path.GetFullPath(local_path.Replace('\\', '/')).StartsWith(base_path, StringComparison.OrdinalIgnoreCase);
         }
 
         public static bool Get_debug_mode() 

@@ -476,7 +476,7 @@ namespace Server
 			}
 			while ((number_of_params_received < ((cur_default_last_param_index - first_param_index + 1))) && (cur_max_retries != 0))
 			{
-				Int16 cur_last_index_to_get = (Int16)Math.Min((number_of_params_received + 35), cur_default_last_param_index);
+				Int16 cur_last_index_to_get = (Int16)Math.Min((first_param_index + number_of_params_received + 35), cur_default_last_param_index);
 				Robot_api.Robot_get_eeprom_params(api_id, (Int16)(first_param_index + number_of_params_received), cur_last_index_to_get, get_default_params, false, SHORT_TIME_FOR_ROBOT_RESPONSE);
 				Robot_api.Eeprom_params_received.Reset();
 				if (Robot_api.Eeprom_params_received.WaitOne(LONG_TIME_FOR_ROBOT_RESPONSE))
@@ -702,6 +702,12 @@ namespace Server
 					break;
 				case RobotType.RX_robot:
 					foreach (RxAPI.BitNormalType item in Enum.GetValues(typeof(RxAPI.BitNormalType)))
+					{
+						Return_value.Add(item.ToString());
+					}
+					break;
+				case RobotType.RK_robot:
+					foreach (RkAPI.BitNormalType item in Enum.GetValues(typeof(RkAPI.BitNormalType)))
 					{
 						Return_value.Add(item.ToString());
 					}

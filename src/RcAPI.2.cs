@@ -180,7 +180,7 @@ namespace Server
                 right_direction,
                 right_pwm,
             };
-            Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Mow_motor.GetHashCode(), 0, 0, data,
+            Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.drive_motor.GetHashCode(), 0, 0, data,
                 0, 0, API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT));
 
         }

@@ -79,7 +79,7 @@ namespace Server
             Response_info[2].api_parameters[35].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_BATTERY_VOLT)
                 ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_BATTERY_VOLT) : 0;
             Response_info[2].api_parameters[36].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_BATTERY_CURRENT)
-                ? (long)GlobalFunctions.Convert_ulong_to_slong(GlobalFunctions.Convert_byte_array_to_ulong_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_BATTERY_CURRENT)) : 0;
+                ? (long)GlobalFunctions.Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_BATTERY_CURRENT)) : 0; // 2 bytes: battery state follows
             Response_info[2].api_parameters[37].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_BATTERY_STATE)
                 ? (int)incoming_packet[API_MSG_TYPE_RK_TELEMETRY_BATTERY_STATE] : 0;
             Response_info[2].api_parameters[38].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_CHARGE_VOLT)
@@ -108,6 +108,8 @@ namespace Server
                ? (int)(incoming_packet[API_MSG_TYPE_RK_TELEMETRY_MOTORS_DIRECTION] & 0x01) : 0;
             Response_info[2].api_parameters[50].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_MOTORS_DIRECTION)
                ? (int)((incoming_packet[API_MSG_TYPE_RK_TELEMETRY_MOTORS_DIRECTION] >> 1) & 0x01) : 0;
+            Response_info[2].api_parameters[51].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_SYSTEM_SWITCH_VOLTAGE)
+                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_SYSTEM_SWITCH_VOLTAGE) : 0;
             Response_info[2].api_parameters[52].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_SYSTEM_TIME)
                 ? (int)incoming_packet[API_MSG_TYPE_RK_TELEMETRY_SYSTEM_TIME] : 0;
             Response_info[2].api_parameters[53].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_WIRE_LEFT_AGC_VOLTAGE)

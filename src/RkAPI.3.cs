@@ -148,7 +148,6 @@ namespace Server
         public override void Analyze_incoming_eeprom_params_get_message(byte[] incoming_packet,
             int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
         {
-            Eeprom_params_received.Set();
             if (incoming_packet[6] == API_MSG_TYPE_RK_TELEMETRY_SYSTEM_SWITCH_VOLTAGE
                 && incoming_packet[7] == API_MSG_TYPE_RK_TELEMETRY_SYSTEM_SWITCH_VOLTAGE)
             {
@@ -169,6 +168,7 @@ namespace Server
                     next_index++;
                 }
             }
+            Eeprom_params_received.Set(); // last: the waiter reads the values at once (Manager.Get_robot_eeprom_parameters)
         }
 
         public override void Update_robot_configuration(byte[] incoming_packet,
@@ -178,7 +178,6 @@ namespace Server
                 && incoming_packet[8] != 0
                 && Enum.IsDefined(typeof(GlobalVariables.RobotType), (int)incoming_packet[8]))
             {
-                Find_robot_auto_reset_event.Set();
                 found_robot = (GlobalVariables.RobotType)incoming_packet[8];
                 Manager.Robot_info.Software_configuration_id = incoming_packet[9];
                 Manager.Robot_info.Software_release_id = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10);
@@ -195,6 +194,7 @@ namespace Server
 
                 Response_info[Manager.Get_api_message_id("Robot_configuration", GlobalVariables.DeviceType.Robot)]
                     .api_parameters[3].parameter = Manager.Robot_info.Mainboard_version;
+                Find_robot_auto_reset_event.Set(); // last, as the base does: the waiter reads found_robot
             }
         }
 

@@ -52,6 +52,7 @@ namespace Server
             eeprom_params_get_1 = 32,
             robot_operation_information_get = 33,
             rom_memory_test = 34,
+            sd_card = 35, // payload [SdCardCommand, file name, 00]; answered by the same id (Analyze_incoming_sd_card_message)
         }
 
         public enum A2dIndex
@@ -560,6 +561,7 @@ namespace Server
         {
             Sd_card_command = GlobalVariables.SdCardCommand.Get_files_name;
             GlobalVariables.Sd_files = new List<GlobalVariables.SdFileType>();
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, new List<byte>() { (byte)Sd_card_command.GetHashCode() }, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
         }
 
         public override void Get_sd_card_files_content(List<string> files_name)
@@ -579,6 +581,8 @@ namespace Server
 
                 parameters_to_send.AddRange(encoding.GetBytes(Selected_file_name));
                 parameters_to_send.Add(0x00);
+                sd_file_content.Clear();
+                Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
 
                 while (RobotAPI.Sd_card_auto_reset_event.WaitOne(4000))
                 {
@@ -609,10 +613,50 @@ namespace Server
                 parameters_to_send.Add(0x00);
 
                 RobotAPI.Sd_card_auto_reset_event.Reset();
+                Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
                 if (!RobotAPI.Sd_card_auto_reset_event.WaitOne(4000))
                 {
                 }
             }
+        }
+
+        private readonly List<byte> sd_file_content = new List<byte>();
+
+        /// <summary>
+        /// SD-card reply: [8] SdCardCommand, [9] flags (bit 0 last frame of the answer, bit 1 failed), [10..13] u32 (list: the
+        /// file's size, content: the offset, delete: the files left), [14 .. N-2] data (list: one file name a frame, content:
+        /// the next bytes of the file, delete: the name). The list ends with a frame without a name.
+        /// </summary>
+        public override void Analyze_incoming_sd_card_message(byte[] incoming_packet, int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
+        {
+            GlobalVariables.SdCardCommand command = (GlobalVariables.SdCardCommand)incoming_packet[8];
+            Sd_card_proccess_end = (incoming_packet[9] & 0x01) != 0;
+            bool failed = (incoming_packet[9] & 0x02) != 0;
+            uint number = GlobalFunctions.Convert_byte_array_to_ulong_value(incoming_packet, 10);
+            byte[] data = incoming_packet.Skip(14).Take(message_size - 15).ToArray();
+            switch (command)
+            {
+                case GlobalVariables.SdCardCommand.Get_files_name:
+                    if (data.Length > 0)
+                        GlobalVariables.Sd_files.Add(new GlobalVariables.SdFileType() { File_name = Encoding.UTF8.GetString(data), File_size = number });
+                    if (Sd_card_proccess_end)
+                        Manager.Publish(new Events.SdCardEvent(command, GlobalVariables.Sd_files, true, GlobalVariables.Sd_files.Count));
+                    break;
+
+                case GlobalVariables.SdCardCommand.Get_file_content:
+                    if (!failed)
+                        sd_file_content.AddRange(data);
+                    if (Sd_card_proccess_end)
+                        Manager.Publish(new Events.SdCardEvent(command, GlobalVariables.Sd_files, true, GlobalVariables.Sd_files.Count, Selected_file_name, failed ? null : Encoding.UTF8.GetString(sd_file_content.ToArray())));
+                    break;
+
+                case GlobalVariables.SdCardCommand.Delete_all_files:
+                    if (!failed)
+                        GlobalVariables.Sd_files.RemoveAll(file => Selected_file_name == string.Empty || file.File_name == Selected_file_name);
+                    Manager.Publish(new Events.SdCardEvent(command, GlobalVariables.Sd_files, Sd_card_proccess_end, (int)number, Selected_file_name));
+                    break;
+            }
+            RobotAPI.Sd_card_auto_reset_event.Set();
         }
 
         public override void debug_enable_disable(bool enable)

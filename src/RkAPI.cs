@@ -201,6 +201,7 @@ namespace Server
             GlobalVariables.Analog_data_dictionary = new Dictionary<string, int>();
             GlobalVariables.Eeprom_param_values = new List<GlobalVariables.APIEepromParameterType>();
             GlobalVariables.User_settings_dictionary = new List<GlobalVariables.UserSettingType>();
+            GlobalVariables.Received_all_robot_settings = false; // the tables above are empty again: Set_robot_type reads them anew
 
             Thread.Sleep(10);
             //fill array with api parameters

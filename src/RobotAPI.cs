@@ -612,6 +612,10 @@ namespace Server
                                 Analyze_incoming_rom_memory_test_message(incoming_packet, message_size, packet_type, message_id, indication_byte_1, indication_byte_2);
                                 break;
 
+                            case "sd_card":
+                                Analyze_incoming_sd_card_message(incoming_packet, message_size, packet_type, message_id, indication_byte_1, indication_byte_2);
+                                break;
+
                             case "user_message":
                                 if (Manager.Robot_info.Robot_type != RobotType.None)
                                     Analyze_incoming_user_message(incoming_packet, message_size, packet_type, message_id, indication_byte_1, indication_byte_2);
@@ -653,8 +657,6 @@ namespace Server
         /// </summary>
         public virtual void Analyze_incoming_eeprom_params_get_message(byte[] incoming_packet, int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
         {
-            Eeprom_params_received.Set();
-
             if (incoming_packet[4] == 90 && incoming_packet[5] == 90)
             {
                 int index = 1;
@@ -668,6 +670,7 @@ namespace Server
                     index++;
                 }
             }
+            Eeprom_params_received.Set(); // last: the waiter reads the values at once (Manager.Get_robot_eeprom_parameters)
         }
 
         /// <summary>
@@ -764,6 +767,13 @@ namespace Server
                 Thread.Sleep(50);
                 Get_rom_crc_reset_event.Set();
             }
+        }
+
+        /// <summary>
+        /// SD-card reply; only the RK robots have an SD card (RkAPI).
+        /// </summary>
+        public virtual void Analyze_incoming_sd_card_message(byte[] incoming_packet, int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
+        {
         }
 
         public virtual void Analyze_incoming_user_message(byte[] incoming_packet, int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
@@ -1142,6 +1152,7 @@ namespace Server
                 case "Charge_exit":
                 case "Drive_navigation":
                 case "robot_operation_information_get":
+                case "sd_card":
                     if (parameters != null)
                     {
                         foreach (var param in parameters)

@@ -190,6 +190,7 @@ namespace Server
         public enum TelemetryIndex
         {
             battery_state = 37,
+            software_version_test_id = 55, // Manager.Get_robot_telemetry reads it (RK's value)
         }
 
         public enum FakeButtonPressType
@@ -202,12 +203,32 @@ namespace Server
             button_cancel = 1,
         }
 
+        // RobotCalibration and BitNormalType take RkAPI's members and values (names shared with RK keep RK's value)
         public enum RobotCalibration
         {
+            Wire = 5,
+            Bumper = 4,
+            Tilt = 2
         }
 
         public enum BitNormalType
         {
+            none = 0,
+            calibrate_wire = 1,
+            calibrate_bumper = 2,
+            calibrate_tilt = 3,
+            test_drive = 4,
+            test_mow = 5,
+            test_wire = 6,
+            test_lift_and_load = 7,
+            test_tilt = 8,
+            test_front_wheel = 9,
+            test_load = 10,
+            test_ui = 11,
+            test_gsm = 12,
+            test_bluetooth = 13,
+            test_docking_station = 14,
+            test_charge = 15
         }
 
         public enum InactiveWeakDays

@@ -36,6 +36,16 @@ namespace Server
             Init_parameters(Response_info);
         }
 
+        /// <summary>
+        /// The base reads the string; then, as RcAPI/RsAPI do, the robot's serial numbers are taken from it (RX string slots).
+        /// </summary>
+        public override void Analyze_incoming_eeprom_string_get_message(byte[] incoming_packet, int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
+        {
+            base.Analyze_incoming_eeprom_string_get_message(incoming_packet, message_size, packet_type, message_id, indication_byte_1, indication_byte_2);
+            Manager.Robot_info.Robot_serial_number = Response_info[9].api_parameters[(int)EepromStringId.API_EEPROM_STRING_ID_ROBOT_SERIAL_NUMBER].parameter_string;
+            Manager.Robot_info.Mainboard_serial_number = Response_info[9].api_parameters[(int)EepromStringId.API_EEPROM_STRING_ID_MAINBOARD_SERIAL_NUMBER].parameter_string;
+        }
+
         public enum ApiMessageId
         {
             A2d = 1,
@@ -109,6 +119,7 @@ namespace Server
         public enum TelemetryIndex
         {
             battery_state = 37,
+            software_version_test_id = 55, // Manager.Get_robot_telemetry reads it (RK's value)
         }
 
         public enum FakeButtonPressType
@@ -117,8 +128,25 @@ namespace Server
             button_stop = 1,
         }
 
+        // as RkAPI.BitNormalType
         public enum BitNormalType
         {
+            none = 0,
+            calibrate_wire = 1,
+            calibrate_bumper = 2,
+            calibrate_tilt = 3,
+            test_drive = 4,
+            test_mow = 5,
+            test_wire = 6,
+            test_lift_and_load = 7,
+            test_tilt = 8,
+            test_front_wheel = 9,
+            test_load = 10,
+            test_ui = 11,
+            test_gsm = 12,
+            test_bluetooth = 13,
+            test_docking_station = 14,
+            test_charge = 15
         }
     }
 }

@@ -69,7 +69,11 @@ namespace Server
             System_failure = string.Empty;
             Configuration_parameters = new Dictionary<string, object>();        
 
-            Current_test = Tests_type_table.Find(Test => Test.Test_id == test_id);
+            TestType test = Tests_type_table.Find(Test => Test.Test_id == test_id);
+            if (test == null) return GlobalVariables.TestState.Unknown;   // no such test: the last one stays current
+            Current_test = test;
+            // a command that names no device (the Robotools tables have no [Test Devices]) goes to the robot
+            Tests_type_table.SelectMany(t => t.Test_commands).Where(c => c.Device_type == null).ToList().ForEach(c => c.Device_type = new TestDeviceType());
             Current_test.Current_command = Find_first_command(Loop_index);
 
             for (int i = 0; i < Current_test.Current_command.Test_Results.Count; ++i)
@@ -729,7 +733,7 @@ break;
 
         public async static Task Send_test_message_event(string message, string image_path = null, DialogsUserButton ok_button_text = DialogsUserButton.Ok, DialogsUserButton cancel_button_text = DialogsUserButton.Cancel, string test_tree_string = null, List<TestTreeType> test_tree = null)
         {
-            message = message.Replace("\\n", Environment.NewLine);
+            message = message?.Replace("\\n", Environment.NewLine);
             if (((message != null && message != string.Empty) || (image_path != null && image_path != string.Empty) || Test_canceled) || Current_test.Test_state != TestState.InProgress)
             {
                 if (Is_sub_test)

@@ -21,7 +21,9 @@ add_host() {
 # start_once NAME CMD...: starts CMD in the background unless NAME already runs; its output goes to $RUN/NAME.log.
 start_once() {
     local name=$1; shift
-    if [ -f "$RUN/$name.pid" ] && kill -0 "$(cat "$RUN/$name.pid")" 2>/dev/null; then return 0; fi
+    local pid
+    pid=$(cat "$RUN/$name.pid" 2>/dev/null || true)
+    if [ -n "$pid" ] && kill -0 "$pid" 2>/dev/null && ! grep -q '^State:.*Z' "/proc/$pid/status" 2>/dev/null; then return 0; fi
     nohup "$@" > "$RUN/$name.log" 2>&1 &
     echo $! > "$RUN/$name.pid"
 }

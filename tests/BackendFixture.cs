@@ -18,10 +18,19 @@ namespace Server.Tests
     {
         public static readonly ConcurrentQueue<BaseEventArgs> Events = new ConcurrentQueue<BaseEventArgs>();
 
+        /// <summary>
+        /// The port the robot is searched on: "Auto" (every port of the machine) unless ROBOT_PORT names one.
+        /// </summary>
+        public static readonly string Robot_port = Environment.GetEnvironmentVariable("ROBOT_PORT") ?? "Auto";
+
         public BackendFixture()
         {
             Publisher.Instance.Raise_custom_event += (sender, e) => Events.Enqueue(e);
-            Manager.Add_new_device(DeviceType.Robot, ConnectionType.Serial_port, RobotType.RK_robot);
+            Manager.Add_new_device(DeviceType.Robot, ConnectionType.Serial_port, RobotType.RK_robot, Robot_port);
+            Manager.Client_up(ProjectType.Robotools, "Tests", "1.0.0");
+            Manager.Find_robot(true, Robot_port);
+            // bounded: the tests that need no robot go on without it (the robot stand-in may be busy with another program)
+            Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type != RobotType.None && Manager.Get_robot_info() != null, 15000);
         }
 
         /// <summary>

@@ -423,6 +423,30 @@ namespace Server.API
 			return query_data_table;
 		}
 
+		public override DataTable Send_query(string query_string, Dictionary<string, object> parameters, int timeout_sec = 240)
+		{
+			DataTable query_data_table = new DataTable();
+			try
+			{
+				Connect();
+				sql_params.Select_command.Connection = sql_params.Connection;
+				sql_params.Select_command.CommandTimeout = timeout_sec;
+				sql_params.Select_command.CommandText = query_string;
+				foreach (var parameter in parameters)
+					sql_params.Select_command.Parameters.AddWithValue(parameter.Key, parameter.Value ?? DBNull.Value);
+				sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
+				sql_params.Data_adapter.Fill(query_data_table);
+				sql_params.Select_command.Dispose();
+				sql_params.Data_adapter.Dispose();
+				Disconnect();
+			}
+			catch (Exception ex)
+			{
+				Manager.Catch_exception(ex, "Send_query");
+			}
+			return query_data_table;
+		}
+
 		public override string Get_column_type(string table_name, string column_id_name)
 		{
 			Connect();
