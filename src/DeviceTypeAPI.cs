@@ -63,6 +63,7 @@ namespace Server
             GlobalVariables.Analog_data_dictionary = Get_enum_dictionary("A2dIndex");
             GlobalVariables.Eeprom_param_values = Get_enum_dictionary("EepromParameterId").Select(param => new GlobalVariables.APIEepromParameterType(param.Key, param.Value)).ToList();
             GlobalVariables.User_settings_dictionary = new List<GlobalVariables.UserSettingType>();
+            GlobalVariables.Received_all_robot_settings = false;
 
             response_info.Clear();
             for (int i = 0; i <= Get_enum_dictionary("ApiMessageId").Values.Max(); i++)

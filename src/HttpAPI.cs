@@ -37,7 +37,8 @@ namespace Server
                 return e.Message;
             }
 
-            return sr.ReadToEnd().ToString();
+            using (sr) // closing the response stream frees the connection for the next request
+                return sr.ReadToEnd().ToString();
         }
 
 

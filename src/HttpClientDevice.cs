@@ -8,22 +8,35 @@ namespace Server
     /// for a robot serial and a station. Open creates the session (or resumes the one whose id is given), frames written
     /// are sent to the relay, and the bytes the relay holds for the session are pulled every pull data interval into the
     /// cyclic buffer. Every request is signed by HttpAPI.Get_command_ross; the relay answers "OK ..." or "ERROR ...".
+    /// The session and the client settings belong to the program, not to one link: RobotAPI makes a new link on every
+    /// Set_Connection_Type (Set_robot_type), and the new link's Open resumes the session and takes it over.
     /// </summary>
     public class HttpClientDevice : CommunicationType
     {
         private const string RELAY_SERVER_URL = "http://remote-access.example:8480/Relay/";
         private const int RELAY_REQUEST_TIMEOUT = 3000;
 
-        private int Http_server_type = 0;
-        private int Pull_data_interval = 50;
-        private string Robot_serial;
-        private string Station_name;
-        private int Session_id;
+        private static int Http_server_type = 0;
+        private static int Pull_data_interval = 50;
+        private static string Robot_serial;
+        private static string Station_name;
+        private static int Session_id;
+        private static HttpClientDevice Session_holder;
         private volatile bool Session_open;
         private Thread Pull_data_thread;
 
         public HttpClientDevice(AutoResetEvent incoming_auto_reset_event) : base(incoming_auto_reset_event)
         {
+            HttpClientDevice holder = Session_holder;
+            if (holder != null && holder.Session_open)
+            {
+                // this link replaces the one holding the session: that one stops pulling, and this one goes on from its
+                // buffer and write index (the reader keeps its read index); the session is resumed when this link opens
+                holder.Session_open = false;
+                holder.Pull_data_thread.Join(RELAY_REQUEST_TIMEOUT + Pull_data_interval);
+                Array.Copy(holder.Incomming_buffer, Incomming_buffer, Incomming_buffer.Length);
+                Receive_buffer_cyclic_index = holder.Receive_buffer_cyclic_index;
+            }
         }
 
         public int Get_http_server_type()
@@ -71,8 +84,11 @@ namespace Server
             if (!answer.StartsWith("OK "))
                 throw new Exception(answer);
             Session_id = int.Parse(answer.Substring(3).Trim());
-            Session_open = true;
+            if (Session_holder != null && Session_holder != this)
+                Session_holder.Session_open = false; // the link before stops pulling: the session is this link's now
+            Session_holder = this;
             Pull_data_thread = new Thread(Pull_data_handler) { IsBackground = true, Name = "Remote access pull" };
+            Session_open = true;
             Pull_data_thread.Start();
             return true;
         }

@@ -260,6 +260,7 @@ namespace Server
             {
                 while (Debug_selection_data_to_save.Count() != 0)
                 {
+                    Robot_background_thread_pause_event.Set(); // the background thread pauses after every 10 rows; with debug off no new row wakes it
                     Publish(new UpdateProgressBarEvent(ProcesState.in_process, double.NaN, "Left Rows: " + Debug_selection_data_to_save.Count().ToString()));
                 }
 

@@ -710,7 +710,7 @@ break;
                         {
                             values += value.ToString() + Environment.NewLine;
                         }
-                        if (values.EndsWith(Environment.NewLine)) values = values.Remove(values.Length - 2);
+                        if (values.EndsWith(Environment.NewLine)) values = values.Remove(values.Length - Environment.NewLine.Length);
                         result.Result_values = values;
                         tree_item = new TestTreeType(command.Test_id, result.Command_id, result.Result_index, command.Command_state, test_name, command.Command_name, result.Result_name, result.Result_values.ToString(), result.Min_expected_value.ToString(), result.Max_expected_value.ToString());
                         tree_item.Response_time = result.Response_time;

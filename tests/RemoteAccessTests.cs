@@ -60,6 +60,7 @@ namespace Server.Tests
         {
             string serial = Serial_robot_ready();
             int configuration_requests = Relay_robot_requests("Robot_configuration");
+            int params_requests = Relay_robot_requests("eeprom_params_get");
             DateTime since = DateTime.Now;
             Manager.Remote_access(true, serial, STATION);
             try
@@ -70,12 +71,12 @@ namespace Server.Tests
                 Assert.Equal(STATION, session.Station_name);
                 Assert.NotEqual(0, session.Session_id);
 
-                Assert.NotNull(BackendFixture.Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type == RobotType.RK_robot, WAIT, since));
-                Assert.True(Wait_until(() => Received_all_robot_settings));
-                Assert.Equal(ConnectionType.Http_client, Manager.Devices[0].Connection_type);
-                Assert.Equal(serial, Manager.Get_robot_info().Robot_serial_number);
+                Assert.NotNull(BackendFixture.Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type == RobotType.RK_robot && e.Connection_type == ConnectionType.Http_client, WAIT, since));
                 Assert.True(Relay_robot_requests("Robot_configuration") > configuration_requests);
-                Assert.NotNull(BackendFixture.Wait_for<RemoteAccessEvent>(e => e.In_progress && e.Progress_value > 0, 1000, since));
+                Assert.Equal(serial, Manager.Get_robot_info().Robot_serial_number);
+                // the settings read over the relay reports its progress up to the last EEPROM parameter
+                Assert.NotNull(BackendFixture.Wait_for<RemoteAccessEvent>(e => e.In_progress && e.Progress_message.StartsWith("Get EEprom Param: ") && e.Progress_value == e.Progress_maximum, WAIT, since));
+                Assert.True(Relay_robot_requests("eeprom_params_get") > params_requests);
 
                 Manager.Set_incoming_timer_interval(-1, -1, 20);
                 int telemetry_requests = Relay_robot_requests("Telemetry");

@@ -30,6 +30,12 @@ namespace Server.Tests
             Assert.True(done());
         }
 
+        static bool Wait(int ms)
+        {
+            Thread.Sleep(ms);
+            return true;
+        }
+
         static void Robot_ready()
         {
             Assert.NotNull(BackendFixture.Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type == RobotType.RK_robot && Manager.Get_robot_info() != null, 30000));
@@ -77,6 +83,12 @@ namespace Server.Tests
         [Fact]
         public void Bit_by_name_passes_and_its_row_is_uploaded()
         {
+            const string last_row = "SELECT TOP 1 [Index], [Bit Id], [Test Errors], [Param 1], [Robot Type] FROM [SW_ROBOTOOLS].[dbo].[Test Parameters] ORDER BY [Index] DESC";
+            Robot_ready();
+            // a connection of its own: the upload runs on Manager.Database_api at the same time
+            var db = new Server.API.SqlAPI { Database_path = Manager.Database_api.Database_path, Database_username = Manager.Database_api.Database_username, Database_password = Manager.Database_api.Database_password, Database_initial_catalog = "SW_ROBOTOOLS" };
+            Func<DataRow> last = () => db.Send_query(last_row, 240).Rows.Cast<DataRow>().FirstOrDefault();
+            string before = last()?["Index"].ToString();
             BitTestResultsEvent e = Bit(() => Manager.Start_bit_test(1, "test_drive"));
             Assert.NotNull(e);
             Assert.True(e.Test_pass);
@@ -85,7 +97,7 @@ namespace Server.Tests
             Assert.Equal(new List<string> { "Left speed reached", "Right speed reached" }, e.Output_names);
             Assert.Equal(new List<string> { "300", "300" }, e.Output_values);
             DataRow row = null;
-            Until(() => (row = Manager.Database_api.Send_query("SELECT TOP 1 [Bit Id], [Test Errors], [Param 1], [Robot Type] FROM [SW_ROBOTOOLS].[dbo].[Test Parameters] ORDER BY [Index] DESC", 240).Rows.Cast<DataRow>().FirstOrDefault()) != null);
+            Until(() => (row = last()) != null && row["Index"].ToString() != before);
             Assert.Equal("4", row["Bit Id"].ToString());
             Assert.Equal("0", row["Test Errors"].ToString());
             Assert.Equal("300", row["Param 1"].ToString());
@@ -152,6 +164,18 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void Device_helpers_read_a2d_and_miscellaneous()
+        {
+            Robot_ready();
+            var robot = new TestDeviceType();
+            int eeprom_id_number = Manager.Get_index_of_enum_value("MiscellaneousType", "eeprom_param_id_number");
+            Manager.Device_send_api_message(robot, Manager.Get_api_message_id("A2d"), new List<byte>());
+            Until(() => Manager.Get_A2d_result(robot, Manager.Get_index_of_enum_value("A2dIndex", "battery_volt")) > 2100, 3000);
+            // the periodic keep-alive answer (also a miscellaneous message) may take the result's place: asked again
+            Until(() => Manager.Miscellaneous_send(robot, eeprom_id_number, null) && Wait(100) && Manager.Get_miscellaneous_result(robot, 0) == eeprom_id_number && Manager.Get_miscellaneous_result(robot, 1) > 0, 3000);
+        }
+
+        [Fact]
         public void Scripted_test_passes_in_both_loops()
         {
             DateTime since = DateTime.Now;
@@ -212,7 +236,8 @@ namespace Server.Tests
         {
             Robot_ready();
             DateTime since = DateTime.Now;
-            Assert.True(Manager.Start_test(999).Wait(5000));
+            Task run = Manager.Start_test(999);
+            Until(() => run.IsCompleted, 5000);
             Assert.Null(BackendFixture.Wait_for<TestResultEvent>(null, 500, since));
             Assert.Equal(TestState.Finish_Success, Run_test(4).Last().Test.Test_state);
         }
@@ -280,13 +305,13 @@ namespace Server.Tests
 
         /// <summary>
         /// Get_api_messges creates every device API, each of which sets the shared tables up for itself: the tables, the
-        /// robot APIs' static fields and the RK instance are put back afterwards for the other tests.
+        /// robot APIs' static fields and instances are put back afterwards for the other tests.
         /// </summary>
         [Fact]
         public void Api_message_catalogue_of_every_device()
         {
             Robot_ready();
-            var fields = new[] { typeof(GlobalVariables), typeof(RobotAPI), typeof(RkAPI) }
+            var fields = new[] { typeof(GlobalVariables), typeof(RobotAPI), typeof(RkAPI), typeof(RsAPI), typeof(RcAPI), typeof(RxAPI) }
                 .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly).ToList();
             var saved = fields.Select(f => f.GetValue(null)).ToList();

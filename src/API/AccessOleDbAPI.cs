@@ -29,6 +29,7 @@ namespace Server.API
             {
                 connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Mdb_file_path(database_initial) +
                     ";User ID=Admin;Jet OLEDB:Database Password=" + database_password + ";");
+                GC.SuppressFinalize(connection); // Mono's OleDbConnection finalizer throws NotImplementedException and ends the process
                 connection.Open();
                 return true;
             }

@@ -76,11 +76,9 @@ class Session:
         self.pending = bytearray()
 
     def attach(self):
-        if self.robot.session is not None and self.robot.session is not self:
-            self.robot.session.robot_taken = True
+        if self.robot.session is not self:      # a resumed session keeps what the robot sent meanwhile
+            self.pending.clear()
         self.robot.session = self
-        self.robot_taken = False
-        self.pending.clear()
 
     def attached(self):
         return self.robot.session is self
