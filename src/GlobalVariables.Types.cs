@@ -662,7 +662,7 @@ namespace Server
             public int Delay;
             public bool Is_cancel_button_stop_test;
             public int Device_id;
-            public TestDeviceType Device_type;
+            public TestDeviceType Device_type = new TestDeviceType(); // a command that names no device goes to the robot
             public TestState Command_state;
             public List<TestResultType> Test_Results = new List<TestResultType>();
         }

@@ -62,9 +62,9 @@ namespace Server
 
 
 
-            Robot_api.Api_params_returned.Reset();
+            (Devices[(int)device.Device_type] as RobotAPI).Api_params_returned.Reset();
             (Devices[(int)device.Device_type] as RobotAPI).Robot_packet_send(api_message.ToArray());
-            if (Robot_api.Api_params_returned.WaitOne(max_waiting_time))
+            if ((Devices[(int)device.Device_type] as RobotAPI).Api_params_returned.WaitOne(max_waiting_time))
             {
                 return true;
             }

@@ -356,6 +356,7 @@ namespace Server
 		public static void Set_connection_type(ConnectionType connection_type, DeviceType device_type = DeviceType.Robot)
 		{
 			Devices[(int)device_type].Connection_type = connection_type;
+			Robot_api.Communication_device?.Close("Set_connection_type"); // the link switched from lets its port go (as Remote_access does), or it stays held
 			Robot_api.Set_Connection_Type(Devices[(int)device_type].Connection_type);
 			if (connection_type == ConnectionType.Ble)
 			{

@@ -72,8 +72,6 @@ namespace Server
             TestType test = Tests_type_table.Find(Test => Test.Test_id == test_id);
             if (test == null) return GlobalVariables.TestState.Unknown;   // no such test: the last one stays current
             Current_test = test;
-            // a command that names no device (the Robotools tables have no [Test Devices]) goes to the robot
-            Tests_type_table.SelectMany(t => t.Test_commands).Where(c => c.Device_type == null).ToList().ForEach(c => c.Device_type = new TestDeviceType());
             Current_test.Current_command = Find_first_command(Loop_index);
 
             for (int i = 0; i < Current_test.Current_command.Test_Results.Count; ++i)

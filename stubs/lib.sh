@@ -24,6 +24,6 @@ start_once() {
     local pid
     pid=$(cat "$RUN/$name.pid" 2>/dev/null || true)
     if [ -n "$pid" ] && kill -0 "$pid" 2>/dev/null && ! grep -q '^State:.*Z' "/proc/$pid/status" 2>/dev/null; then return 0; fi
-    nohup "$@" > "$RUN/$name.log" 2>&1 &
+    nohup "$@" > "$RUN/$name.log" 2>&1 3>&- 4>&- 5>&- 6>&- 7>&- 8>&- 9>&- &  # no inherited lock or pipe
     echo $! > "$RUN/$name.pid"
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -21,6 +22,7 @@ namespace Server.Tests
         const string BLE_ROBOT = "Mower RK 0001";
         const string NOT_A_ROBOT = "Headphones 2B";
         static readonly string Run = Environment.GetEnvironmentVariable("RUN") ?? "/tmp/stubs-run";
+        static ApplicationSettingsBase Settings => (ApplicationSettingsBase)typeof(Manager).Assembly.GetType("Server.Properties.Settings").GetProperty("Default").GetValue(null);
 
         /// <summary>
         /// How often the BLE service's robot got a request (its state dump).
@@ -90,11 +92,32 @@ namespace Server.Tests
                 Assert.True(Manager.Get_robot_telemetry());
                 Assert.NotNull(BackendFixture.Wait_for<TelemetryResponseEvent>(null, 2000, telemetry_since));
                 Assert.True(Wait_until(() => Ble_robot_requests("Telemetry") > telemetry_requests, 2000));
+
+                int ble_debug_requests = Ble_robot_requests("Miscellaneous/mobile_app_remote_com_enable");
+                Manager.Enable_ble_debug(true);
+                Assert.True(Wait_until(() => Ble_robot_requests("Miscellaneous/mobile_app_remote_com_enable") > ble_debug_requests, 2000));
             }
             finally
             {
                 Back_to_serial();
             }
+        }
+
+        [Fact]
+        public void Ble_package_is_extracted_and_driver_flags_are_saved()
+        {
+            const string FOLDER = @"C:\RenbeLio\Robotools\Project\Files\Robotools Ble\";
+            Assert.True(Wait_until(() => File.Exists(@"C:\RenbeLio\Robotools\Project\Files\Robotools Ble.zip") && File.Exists(FOLDER + "readme.txt"), 30000));
+            File.Delete(FOLDER + "readme.txt");
+            Assert.True(Manager.Extract_ble_zip());
+            Assert.Equal("BLE package (test data)", File.ReadAllText(FOLDER + "readme.txt").Trim());
+
+            Manager.Set_Com0com_driver_install_flag(true);
+            Manager.Set_ble_dongle_driver_flag(true);
+            Assert.True((bool)Settings["Com0com_driver_install"] && (bool)Settings["Ble_dongle_driver_install"]);
+            Manager.Set_Com0com_driver_install_flag(false);
+            Manager.Set_ble_dongle_driver_flag(false);
+            Assert.False((bool)Settings["Com0com_driver_install"] || (bool)Settings["Ble_dongle_driver_install"]);
         }
 
         [Fact]
@@ -109,7 +132,7 @@ namespace Server.Tests
                 Manager.Find_robot(true, NOT_A_ROBOT, ConnectionType.Ble);
                 Thread.Sleep(3000);
                 Assert.Null(BackendFixture.Wait_for<ConnectedRobotChangeEvent>(e => e.Robot_type != RobotType.None, 0, since));
-                Assert.False(Manager.Get_robot_info().Is_connected);
+                Assert.Null(Manager.Get_robot_info()); // not connected
                 Assert.Equal(configuration_requests, Ble_robot_requests("Robot_configuration"));
             }
             finally

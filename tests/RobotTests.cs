@@ -146,10 +146,19 @@ namespace Server.Tests
                 Manager.Robot_drive_motors_enable(0, 0, 0, 0);
             }
 
-            Assert.True(Manager.Robot_miscellaneous("eeprom_param_id_number", null, true));
-            int misc = Index("ApiMessageId", "Miscellaneous");
-            Assert.Equal(Index("MiscellaneousType", "eeprom_param_id_number"), Manager.Robot_api.Response_info[misc].api_parameters[0].parameter);
-            Assert.Equal((long)Number_of_eeproms_in_robot, Manager.Robot_api.Response_info[misc].api_parameters[1].parameter);
+            Manager.Robot_enable_periodic_communication(false); // no keep-alive answer overwrites the miscellaneous result
+            try
+            {
+                Thread.Sleep(300);
+                Assert.True(Manager.Robot_miscellaneous("eeprom_param_id_number", null, true));
+                int misc = Index("ApiMessageId", "Miscellaneous");
+                Assert.Equal(Index("MiscellaneousType", "eeprom_param_id_number"), Manager.Robot_api.Response_info[misc].api_parameters[0].parameter);
+                Assert.Equal((long)Number_of_eeproms_in_robot, Manager.Robot_api.Response_info[misc].api_parameters[1].parameter);
+            }
+            finally
+            {
+                Manager.Robot_enable_periodic_communication(true, 0);
+            }
         }
 
         [Fact]

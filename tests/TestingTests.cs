@@ -25,9 +25,10 @@ namespace Server.Tests
         static void Until(Func<bool> done, int timeout_ms = 15000)
         {
             var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < timeout_ms)
+            bool ok;
+            while (!(ok = done()) && watch.ElapsedMilliseconds < timeout_ms)
                 Thread.Sleep(50);
-            Assert.True(done());
+            Assert.True(ok);
         }
 
         static bool Wait(int ms)
