@@ -994,8 +994,8 @@ class Link:
             self.debug_tick()
             if not self.out and not self.robot.debug:
                 self.robot.step()
-                if self.robot.dirty:
-                    self.robot.dump()
+            if self.robot.dirty:
+                self.robot.dump()
 
 
 def main():
