@@ -605,7 +605,7 @@ class Link:
                 handler(msg_id, pids, payload, ptype)
         except Exception as e:                            # a malformed request: the robot ignores it
             self.log("   ignored: %r" % e)
-        r.dirty = r.dirty or name not in ("Telemetry", "A2d", "Robot_configuration", "user_message")
+        r.dirty = True
         r.dump()
 
     def ack(self, pids, msg_id, ptype=PACKET_TYPE, after=None):
