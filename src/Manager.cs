@@ -219,8 +219,8 @@ namespace Server
 			Connection_handler_thread.Start();
 			Background_tasks_handler_thread.Start();
 			Clear_notification();
-			Check_for_user_setting_exist();
 			Validate_local_Folders();
+			Check_for_user_setting_exist();
 			Load_dealer_info();
 			GlobalVariables.Server_settings = Get_server_settings_info();
 			GlobalVariables.New_translation_keys = new List<TranslationRowType>();
