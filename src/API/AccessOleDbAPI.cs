@@ -27,9 +27,11 @@ namespace Server.API
         {
             try
             {
+                // Mono has no OleDb: its OleDbConnection constructor throws and the half-made object's finalizer ends the process
+                if (Type.GetType("Mono.Runtime") != null)
+                    throw new PlatformNotSupportedException("OleDb is not implemented.");
                 connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Mdb_file_path(database_initial) +
                     ";User ID=Admin;Jet OLEDB:Database Password=" + database_password + ";");
-                GC.SuppressFinalize(connection); // Mono's OleDbConnection finalizer throws NotImplementedException and ends the process
                 connection.Open();
                 return true;
             }
