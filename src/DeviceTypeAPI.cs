@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 
 namespace Server
@@ -78,6 +79,46 @@ namespace Server
             if (enum_type == null)
                 return new Dictionary<string, int>();
             return Enum.GetValues(enum_type).Cast<int>().ToDictionary(value => Enum.GetName(enum_type, value), value => value);
+        }
+
+        /// <summary>
+        /// A test device's frame (docking station, ATE): the header, then the parameters as they are (fresh random
+        /// packet ids unless given), then the checksum.
+        /// </summary>
+        protected static byte[] Device_packet(int message_id, byte packet_id1, byte packet_id2, List<byte> parameters, byte uart_type_id)
+        {
+            if (packet_id1 == 0 && packet_id2 == 0)
+            {
+                byte[] id = new byte[2];
+                new Random().NextBytes(id);
+                packet_id1 = id[0];
+                packet_id2 = id[1];
+            }
+            List<byte> packet = new List<byte> { GlobalVariables.PACKET_START, 0, uart_type_id, (byte)message_id, packet_id1, packet_id2 };
+            if (parameters != null)
+                packet.AddRange(parameters);
+            packet[1] = (byte)(packet.Count + 1);
+            packet.Add(GlobalFunctions.Check_sum(packet.ToArray(), packet[1]));
+            return packet.ToArray();
+        }
+
+        /// <summary>
+        /// Sends a test device's request and waits for the reply that echoes its packet ids.
+        /// </summary>
+        protected bool Send_and_wait_for_reply(Enum message_id, List<byte> parameters, int max_waiting_time = Manager.SHORT_TIME_FOR_ROBOT_RESPONSE)
+        {
+            RobotAPI device = (RobotAPI)this;
+            int id = Convert.ToInt32(message_id);
+            byte[] packet = device.Robot_prepare_packet_to_send(id, 0, 0, parameters);
+            Stopwatch stop_watch = Stopwatch.StartNew();
+            device.Api_params_returned.Reset();
+            device.Robot_packet_send(packet);
+            while (device.Api_params_returned.WaitOne(Math.Max(0, max_waiting_time - (int)stop_watch.ElapsedMilliseconds)))
+            {
+                if (device.Response_info[id].packet_id[0] == packet[4] && device.Response_info[id].packet_id[1] == packet[5])
+                    return true;
+            }
+            return false;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using static Server.GlobalVariables;
 
@@ -63,19 +62,7 @@ namespace Server
         /// </summary>
         public override byte[] Robot_prepare_packet_to_send(int message_id, byte packet_id1 = 0, byte packet_id2 = 0, List<byte> parameters = null, int parameter_id = 0, byte bitmap = 0, byte uart_type_id = 30)
         {
-            if (packet_id1 == 0 && packet_id2 == 0)
-            {
-                byte[] id = new byte[2];
-                new Random().NextBytes(id);
-                packet_id1 = id[0];
-                packet_id2 = id[1];
-            }
-            List<byte> packet = new List<byte> { GlobalVariables.PACKET_START, 0, uart_type_id, (byte)message_id, packet_id1, packet_id2 };
-            if (parameters != null)
-                packet.AddRange(parameters);
-            packet[1] = (byte)(packet.Count + 1);
-            packet.Add(GlobalFunctions.Check_sum(packet.ToArray(), packet[1]));
-            return packet.ToArray();
+            return Device_packet(message_id, packet_id1, packet_id2, parameters, uart_type_id);
         }
 
         public override void Analyze_incoming_communication_packet(byte[] incoming_packet, int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
@@ -86,23 +73,6 @@ namespace Server
             Response_info[message_id].packet_id[0] = incoming_packet[4];
             Response_info[message_id].packet_id[1] = incoming_packet[5];
             Api_params_returned.Set();
-        }
-
-        /// <summary>
-        /// Sends a request and waits for the reply that echoes its packet ids.
-        /// </summary>
-        private bool Send_and_wait_for_reply(ApiMessageId message_id, List<byte> parameters, int max_waiting_time = Manager.SHORT_TIME_FOR_ROBOT_RESPONSE)
-        {
-            byte[] packet = Robot_prepare_packet_to_send((int)message_id, 0, 0, parameters);
-            Stopwatch stop_watch = Stopwatch.StartNew();
-            Api_params_returned.Reset();
-            Robot_packet_send(packet);
-            while (Api_params_returned.WaitOne(Math.Max(0, max_waiting_time - (int)stop_watch.ElapsedMilliseconds)))
-            {
-                if (Response_info[(int)message_id].packet_id[0] == packet[4] && Response_info[(int)message_id].packet_id[1] == packet[5])
-                    return true;
-            }
-            return false;
         }
     }
 }
