@@ -40,6 +40,7 @@ namespace Server
                 {
                     foreach (var item in Devices)
                     {
+                        if (!Search_robot_enable) break; // the robot was found through an earlier device
                         if (item == null) continue;
                         switch (item.Connection_type)
                         {
