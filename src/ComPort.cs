@@ -19,6 +19,7 @@ namespace Server
         private static readonly List<string> locked_ports = new List<string>();
         private readonly SerialPort serial_port = new SerialPort() { BaudRate = BAUD_RATE, ReadTimeout = READ_TIMEOUT };
         private Thread read_thread;
+        private volatile bool read_stop;
 
         public ComPort(AutoResetEvent incoming_auto_reset_event) : base(incoming_auto_reset_event)
         {
@@ -42,7 +43,10 @@ namespace Server
                 if (serial_port.PortName == port_name)
                     return;
                 if (serial_port.IsOpen)
+                {
+                    Stop_reading();
                     serial_port.Close();
+                }
                 serial_port.PortName = port_name;
             }
         }
@@ -63,6 +67,7 @@ namespace Server
                         throw new UnauthorizedAccessException("Access to the port '" + serial_port.PortName + "' is denied.", e);
                     }
                     Stream stream = serial_port.BaseStream;
+                    read_stop = false;
                     read_thread = new Thread(() => Read_port(stream)) { IsBackground = true, Name = "ComPort read thread" };
                     read_thread.Start();
                 }
@@ -73,7 +78,7 @@ namespace Server
         private void Read_port(Stream stream)
         {
             byte[] buffer = new byte[GlobalVariables.MAX_INCOMING_PACKET_SIZE];
-            while (true)
+            while (!read_stop)
             {
                 int count;
                 try
@@ -99,14 +104,23 @@ namespace Server
             {
                 if (serial_port.IsOpen)
                 {
+                    Stop_reading();
                     serial_port.Close();
-                    // the read thread ends within its read timeout; wait for it so that it cannot read from a reopened descriptor
-                    if (read_thread != null && read_thread != Thread.CurrentThread)
-                        read_thread.Join(10 * READ_TIMEOUT);
                     Manager.Add_line_to_log_file("Close Com Port", serial_port.PortName + ", caller_name - " + caller_name);
                 }
                 return !serial_port.IsOpen;
             }
+        }
+
+        /// <summary>
+        /// Ends the read thread within its read timeout, before the descriptor is closed: a descriptor closed under a
+        /// running read is given at once to the next opening (a socket, another port), whose bytes the thread would take.
+        /// </summary>
+        private void Stop_reading()
+        {
+            read_stop = true;
+            if (read_thread != null && read_thread != Thread.CurrentThread)
+                read_thread.Join(10 * READ_TIMEOUT);
         }
 
         public override bool Is_open()
@@ -118,7 +132,8 @@ namespace Server
         {
             try
             {
-                serial_port.Write(buffer, offset, count);
+                lock (serial_port) // never beside a Close, whose descriptor may be given at once to another opening
+                    serial_port.Write(buffer, offset, count);
             }
             catch (Exception e) // closed meanwhile; runs on RobotAPI's outgoing thread, which must not die
             {
