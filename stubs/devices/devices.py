@@ -27,15 +27,12 @@ import select
 import signal
 import struct
 import sys
-import termios
 import time
-import tty
+
+sys.path.insert(0, os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "robot"))
+from robot import Link, checksum  # the robot stand-in's serial line: opening, framing, reading frames in, sending
 
 PACKET_TYPES = (30, 31)
-
-
-def checksum(data):
-    return (~sum(data)) & 0xFF
 
 
 class DockingStation:
@@ -100,7 +97,7 @@ class Multimeter:
         return dict(reading_mv=self.reading)
 
 
-class Line:
+class Line(Link):
     """One device's end of its serial line: frames in, replies out after 10-30 ms."""
 
     def __init__(self, device, path):
@@ -112,47 +109,8 @@ class Line:
         self.requests = {}
         self.changed = False
 
-    @staticmethod
-    def open(path):
-        for _ in range(100):
-            try:
-                fd = os.open(path, os.O_RDWR | os.O_NOCTTY | os.O_NONBLOCK)
-                break
-            except OSError:
-                time.sleep(0.1)
-        else:
-            sys.exit("cannot open " + path)
-        tty.setraw(fd)
-        attrs = termios.tcgetattr(fd)
-        attrs[3] &= ~termios.ECHO
-        termios.tcsetattr(fd, termios.TCSANOW, attrs)
-        termios.tcflush(fd, termios.TCIFLUSH)
-        return fd
-
-    def feed(self, data):
-        self.rx += data
-        while True:
-            start = self.rx.find(0xAA)
-            if start < 0:
-                self.rx.clear()
-                return
-            del self.rx[:start]
-            if len(self.rx) < 2:
-                return
-            n = self.rx[1]
-            if n < 7:
-                del self.rx[0]
-                continue
-            if len(self.rx) < n:
-                return
-            f = bytes(self.rx[:n])
-            if f[-1] != checksum(f[:-1]):
-                del self.rx[0]
-                continue
-            del self.rx[:n]
-            self.handle(f[2], f[3], f[4:6], f[6:-1])
-
     def handle(self, ptype, msg_id, pids, payload):
+        pids = bytes(pids)
         msg = self.device.messages.get(msg_id) if ptype in PACKET_TYPES else None
         detail = "%s %s ids=%s payload=%s" % (self.device.name, msg or "id%d/type%d" % (msg_id, ptype), pids.hex(), payload.hex())
         self.requests[msg or "other"] = self.requests.get(msg or "other", 0) + 1
@@ -168,17 +126,6 @@ class Line:
             return
         f = bytes([0xAA, 6 + len(reply) + 1, ptype, msg_id]) + pids + reply
         self.out.append((time.monotonic() + random.uniform(0.01, 0.03), f + bytes([checksum(f)])))
-
-    def flush(self):
-        t = time.monotonic()
-        while self.out and self.out[0][0] <= t:
-            try:
-                os.write(self.fd, self.out[0][1])
-            except BlockingIOError:
-                return
-            except OSError:
-                pass                    # nobody reads the other end: the reply is lost, as on a real line
-            self.out.pop(0)
 
     def read(self):
         try:
