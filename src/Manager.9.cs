@@ -466,13 +466,13 @@ namespace Server
         #region Ate device API
 
         /// <summary>
-        /// Returns false when no test rig client exists. Otherwise it hands the garden, length and
-        /// wire settings to Ate_config_garden and returns its result.
+        /// Returns false when no test rig client exists. Otherwise it hands the garden, length, wire and
+        /// open settings to Ate_config_garden and returns its result.
         /// </summary>
         public static bool Set_garden_parameters(GardenType garden_type, GardenLength garden_length, WireThickness wire_thicknes = WireThickness.One_ohm, bool open = true)
         {
             if (Ate_api == null) return false;
-            var isGarden = Ate_api.Ate_config_garden(garden_type, garden_length, wire_thicknes, true);
+            var isGarden = Ate_api.Ate_config_garden(garden_type, garden_length, wire_thicknes, open);
             return isGarden;
         }
         

@@ -12,7 +12,7 @@ using static Server.GlobalVariables;
 namespace Server.Tests
 {
     /// <summary>
-    /// J29: the docking station, the ATE test rig and the multimeter through Manager, against the devices stand-in
+    /// The docking station, the ATE test rig and the multimeter through Manager, against the devices stand-in
     /// (stubs/devices), each on its own serial line.
     /// </summary>
     [Collection("Backend")]
@@ -76,7 +76,7 @@ namespace Server.Tests
         public void Ate_garden_leds_and_motors_are_set_and_read_back()
         {
             Device(DeviceType.Ate, ATE_PORT);
-            Assert.True(Manager.Set_garden_parameters(AteAPI.GardenType.Island, AteAPI.GardenLength.Long, AteAPI.WireThickness.Four_ohm));
+            Assert.True(Manager.Set_garden_parameters(AteAPI.GardenType.Island, AteAPI.GardenLength.Long, AteAPI.WireThickness.Four_ohm, false));
             Assert.True(Manager.Led_state(0x0003, true));
             Assert.True(Manager.Led_state(0x0001, false));
             Assert.True(Manager.Garden_dirct(true));
@@ -93,7 +93,7 @@ namespace Server.Tests
             ApiParameterType[] values = published.Response_info[(int)AteAPI.ApiMessageId.Get_parameters].api_parameters;
             Assert.Equal((long)AteAPI.GardenLength.Long, values[(int)AteAPI.AteParameterIndex.Garden_length].parameter);
             Assert.Equal((long)AteAPI.WireThickness.Four_ohm, values[(int)AteAPI.AteParameterIndex.Wire_thickness].parameter);
-            Assert.Equal(1, values[(int)AteAPI.AteParameterIndex.Wire_open].parameter);
+            Assert.Equal(0, values[(int)AteAPI.AteParameterIndex.Wire_open].parameter);
             Assert.Equal(1, values[(int)AteAPI.AteParameterIndex.Garden_capsized].parameter);
             Assert.Equal((long)AteAPI.MotorDirection.Backward, values[(int)AteAPI.AteParameterIndex.Right_motor_direction].parameter);
             Assert.Equal((long)ate["leds"], values[(int)AteAPI.AteParameterIndex.Leds_bitmap].parameter);
