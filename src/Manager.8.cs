@@ -120,7 +120,6 @@ namespace Server
                     t.IsSubclassOf(typeof(DeviceTypeAPI)) // does it inherit DeviceTypeAPI
                     && !t.IsAbstract);                      //is it abstract class
 
-            Api_messages.Clear(); // built anew on each call (a second Add of the same device would throw)
             //instantiate all decandents of DeviceTypeAPI
             var apiInstances = apiTypes.Select(t => (DeviceTypeAPI)Activator.CreateInstance(t, new object[] { ConnectionType.Serial_port, null }));
 

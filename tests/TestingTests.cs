@@ -319,7 +319,6 @@ namespace Server.Tests
             TwoKeyDictionary<DeviceType, RobotType, List<ApiMessageCommandType>> catalogue;
             try
             {
-                Manager.Get_api_messges();
                 catalogue = Manager.Get_api_messges();
             }
             finally
