@@ -7,7 +7,7 @@ namespace Server
 {
     /// <summary>
     /// Client of the ATE test rig (garden simulator: perimeter wire, drive motors, LEDs) on its own serial line. A RobotAPI:
-    /// Manager reaches every test device through (Devices[i] as RobotAPI). It speaks the robot's framing (PROTOCOL.md §1, short
+    /// Manager reaches every test device through (Devices[i] as RobotAPI). It speaks the robot's framing (short
     /// form: AA, length, type 30, message id, two packet ids, payload, checksum) with its own ApiMessageId. The rig answers every
     /// request with the same message id, the packet ids echoed and its whole state as payload, kept in
     /// Response_info[message id].api_parameters (index: AteParameterIndex): garden type, garden length, wire thickness, wire open,

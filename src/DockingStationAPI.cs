@@ -7,7 +7,7 @@ namespace Server
 {
     /// <summary>
     /// Client of the docking (charging) station, which drives the perimeter-wire signal, on its own serial line. A RobotAPI:
-    /// Manager reaches every test device through (Devices[i] as RobotAPI). It speaks the robot's framing (PROTOCOL.md §1, short
+    /// Manager reaches every test device through (Devices[i] as RobotAPI). It speaks the robot's framing (short
     /// form: AA, length, type 30, message id, two packet ids, payload, checksum) with its own ApiMessageId. The station answers
     /// every request with the same message id, the packet ids echoed and its parameters as payload: [signal type], kept in
     /// Response_info[message id].api_parameters[0].

@@ -8,7 +8,7 @@ namespace Server
     /// <summary>
     /// Client of a lab multimeter on its own serial line. A RobotAPI: Manager reaches every test device through
     /// (Devices[i] as RobotAPI); scripted tests send it their API messages (Manager.Device_send_api_message). It speaks the
-    /// robot's framing (PROTOCOL.md §1, short form) with its own ApiMessageId. The meter answers Get_reading with the same
+    /// robot's framing (short form) with its own ApiMessageId. The meter answers Get_reading with the same
     /// message id, the packet ids echoed and its reading (signed 32 bit, in thousandths of the unit of its range, e.g. mV),
     /// kept in Response_info[Get_reading].api_parameters[0].
     /// </summary>

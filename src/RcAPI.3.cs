@@ -4,7 +4,7 @@ namespace Server
 {
     /// <summary>
     /// RcAPI: constructor, singleton, constants and the enums the RC code and Manager's reflection look up by name.
-    /// Message ids, miscellaneous sub-ids and shared names take RkAPI's values (PROTOCOL.md 1.8).
+    /// Message ids, miscellaneous sub-ids and shared names take RkAPI's values.
     /// </summary>
     public partial class RcAPI : RobotAPI
     {

@@ -2,7 +2,7 @@ namespace Server
 {
     /// <summary>
     /// RsAPI: constructor, singleton and the enums the RS code and Manager's reflection look up by name.
-    /// Message ids, miscellaneous sub-ids and shared names take RkAPI's values (PROTOCOL.md 1.8); RS EEPROM ids
+    /// Message ids, miscellaneous sub-ids and shared names take RkAPI's values; RS EEPROM ids
     /// follow the ids RcAPI.2.cs reads for the same settings (RsAPI.2.cs:300 compares with RETURN_TO_MISSION_ZONE_1 where RcAPI.2.cs:276 compares with 509).
     /// </summary>
     public partial class RsAPI : RobotAPI

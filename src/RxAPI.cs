@@ -2,7 +2,7 @@ namespace Server
 {
     /// <summary>
     /// Robot API of the RX robots: constructor, singleton and the enums Manager looks up by name.
-    /// Message ids and shared names take RkAPI's values (PROTOCOL.md 1.8).
+    /// Message ids and shared names take RkAPI's values.
     /// </summary>
     public class RxAPI : RobotAPI
     {

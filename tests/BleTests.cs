@@ -12,7 +12,7 @@ using static Server.GlobalVariables;
 namespace Server.Tests
 {
     /// <summary>
-    /// J03/J04 over BLE: the robot reached through the BLE service stand-in (stubs/ble, its own robot stand-in behind
+    /// Registering, finding and connecting over BLE: the robot reached through the BLE service stand-in (stubs/ble, its own robot stand-in behind
     /// COM101/COM102), then the serial robot of the fixture again.
     /// </summary>
     [Collection("Backend")]

@@ -14,8 +14,8 @@ using static Server.Events.DebugFileAnalizeEvent;
 namespace Server.Tests
 {
     /// <summary>
-    /// J15 live debug capture, J16 debug and SD-card file analysis (test files in tests/data/debug), and the Excel part
-    /// of J22 (ExcelAPI over EPPlus).
+    /// Live debug capture, debug and SD-card file analysis (test files in tests/data/debug), and the Excel part
+    /// of the translations (ExcelAPI over EPPlus).
     /// </summary>
     [Collection("Backend")]
     public class DebugTests
@@ -37,8 +37,8 @@ namespace Server.Tests
         {
             Assert.True(Manager.Get_robot_info().Is_connected, "no robot");
             string folder = Manager.Application_local_folder_path + "Temp";
-            File.Delete(folder + @"\w9 capture.txt");
-            File.Delete(folder + @"\w9 capture.xlsx");
+            File.Delete(folder + @"\test capture.txt");
+            File.Delete(folder + @"\test capture.xlsx");
             bool excel = Manager.Enable_excel_file;
             uint bitmap = Manager.Get_debug_bitmap();
             try
@@ -61,19 +61,19 @@ namespace Server.Tests
                 Assert.NotNull(BackendFixture.Wait_for<DebugEvent>(e => e.Is_text_row && e.Debug_raw_data == "", 5000, since));
                 Assert.True(SpinWait.SpinUntil(() => !Manager.Excel_file_empty, 10000), "no row reached the workbook");
 
-                Manager.Save_debug_file(folder, "w9 capture", true);
+                Manager.Save_debug_file(folder, "test capture", true);
 
                 Assert.Equal("Text File Saved" + Environment.NewLine + "Excel File Saved",
                     BackendFixture.Wait_for<UpdateProgressBarEvent>(e => e.Proces_state == ProcesState.finish, 0, since).Message);
-                string[] text = File.ReadAllLines(folder + @"\w9 capture.txt");
+                string[] text = File.ReadAllLines(folder + @"\test capture.txt");
                 Assert.StartsWith("Robot S/N ", text[0]);
                 Assert.Contains(text, line => line.StartsWith("100 2 1 ") && line.Contains(" T*"));
-                DataTable battery = new ExcelAPI().Get_sheet_data_to_data_table(folder + @"\w9 capture.xlsx", "Battery_1");
+                DataTable battery = new ExcelAPI().Get_sheet_data_to_data_table(folder + @"\test capture.xlsx", "Battery_1");
                 Assert.Equal(new[] { "Time Stamp", "Battery mV", "Battery mA", "Battery percent", "Charging" }, battery.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
                 Assert.NotEmpty(battery.Rows);
                 Assert.Equal(battery.Rows.Count, battery.Rows.Cast<DataRow>().Select(r => r["Time Stamp"]).Distinct().Count());
                 Assert.Contains(row.Debug_ui_selection.Split(' ', '\n')[3], battery.Rows.Cast<DataRow>().Select(r => r["Battery mV"]));
-                DataTable selection = new ExcelAPI().Get_sheet_data_to_data_table(folder + @"\w9 capture.xlsx", "User Selection");
+                DataTable selection = new ExcelAPI().Get_sheet_data_to_data_table(folder + @"\test capture.xlsx", "User Selection");
                 Assert.Equal(new[] { "Time Stamp", "Battery mV" }, selection.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             }
             finally
@@ -94,11 +94,11 @@ namespace Server.Tests
             table.Rows.Add("Start", "Start mowing");
             table.Rows.Add("Stop", "12.5");
             string folder = Manager.Application_local_folder_path + @"Temp\";
-            File.Delete(folder + "w9 languages.xlsx");
+            File.Delete(folder + "test languages.xlsx");
 
-            Assert.True(Manager.Export_to_excel(table, "Languages", folder, "w9 languages"));
+            Assert.True(Manager.Export_to_excel(table, "Languages", folder, "test languages"));
             DateTime since = DateTime.Now;
-            Manager.Import_from_excel(folder + "w9 languages.xlsx", "Languages");
+            Manager.Import_from_excel(folder + "test languages.xlsx", "Languages");
 
             DataTable read = BackendFixture.Wait_for<LanguageTableEvent>(e => e.Language_table != null, 0, since).Language_table;
             Assert.Equal(new[] { "Key", "English" }, read.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
@@ -111,10 +111,10 @@ namespace Server.Tests
             string folder = Manager.Application_local_folder_path + @"Temp\";
             var table = new DataTable();
             table.Columns.Add("Key");
-            Assert.True(Manager.Export_to_excel(table, "Languages", folder, "w9 other"));
+            Assert.True(Manager.Export_to_excel(table, "Languages", folder, "test other"));
             DateTime since = DateTime.Now;
 
-            Manager.Import_from_excel(folder + "w9 other.xlsx", "No such sheet");
+            Manager.Import_from_excel(folder + "test other.xlsx", "No such sheet");
 
             Assert.Null(BackendFixture.Wait_for<LanguageTableEvent>(since: since, timeout_ms: 200));
         }

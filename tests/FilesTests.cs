@@ -13,7 +13,7 @@ using static Server.GlobalVariables;
 namespace Server.Tests
 {
     /// <summary>
-    /// J02's file part (the file servers of stubs/files serve tests/data/files) and J19: the software-update check
+    /// The file part of the start-up sync (the file servers of stubs/files serve tests/data/files) and the software-update check
     /// and burning through the programmer stand-ins.
     /// </summary>
     [Collection("Backend")]

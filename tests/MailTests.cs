@@ -11,7 +11,7 @@ using Xunit;
 namespace Server.Tests
 {
     /// <summary>
-    /// The feedback mail (J21) against the mail stand-in (stubs/mail, messages kept in $RUN/mail) with the settings
+    /// The feedback mail against the mail stand-in (stubs/mail, messages kept in $RUN/mail) with the settings
     /// row of tests/data/sql/mail.sql.
     /// </summary>
     [Collection("Backend")]

@@ -11,7 +11,7 @@ using static Server.GlobalVariables;
 namespace Server.Tests
 {
     /// <summary>
-    /// J26 remote access: the robot reached through the relay stand-in (stubs/relay, its own robot stand-in), then the
+    /// The remote access through the relay: the robot reached through the relay stand-in (stubs/relay, its own robot stand-in), then the
     /// serial robot of the fixture again.
     /// </summary>
     [Collection("Backend")]

@@ -90,8 +90,8 @@ namespace Server.Tests
             DateTime since = DateTime.Now;
             try
             {
-                Assert.True(Manager.Set_robot_eeprom_string(id, "W3A-STRING"));
-                Assert.Equal("W3A-STRING", Manager.Get_robot_eeprom_string_value_by_id(id));
+                Assert.True(Manager.Set_robot_eeprom_string(id, "TEST-STRING"));
+                Assert.Equal("TEST-STRING", Manager.Get_robot_eeprom_string_value_by_id(id));
                 Assert.NotNull(BackendFixture.Wait_for<EepromStringResponseEvent>(e => e.Success, 1000, since));
             }
             finally
@@ -192,7 +192,7 @@ namespace Server.Tests
         {
             Robot_ready();
             string folder = Environment.GetEnvironmentVariable("ROBOT_SD_DIR") ?? Path.Combine(Run, "robot-sd");
-            const string name = "W3ATEST.TXT";
+            const string name = "TEST.TXT";
             string text = "line 1\nline 2 " + new string('x', 450) + "\n";
             File.WriteAllText(Path.Combine(folder, name), text);
 

@@ -13,8 +13,8 @@ using static Server.GlobalVariables;
 namespace Server.Tests
 {
     /// <summary>
-    /// J24 settings and preferences, J25 dealer info, J31 notifications, user messages and the application log, and the
-    /// start-up part of J01 that sets up the local folders and settings. Files are read back through the same path strings
+    /// Settings and preferences, dealer info, notifications, user messages and the application log, and the
+    /// part of the session start that sets up the local folders and settings. Files are read back through the same path strings
     /// the code uses.
     /// </summary>
     [Collection("Backend")]
@@ -193,18 +193,18 @@ namespace Server.Tests
             var exception = new InvalidOperationException(tag);
 
             Manager.Catch_exception(exception);
-            Manager.Catch_exception(exception, "W4_named");
-            Manager.Catch_exception(exception, "W4_described", "what failed");
-            Manager.Catch_exception(exception, "W4_numbered", 1234, "with line");
+            Manager.Catch_exception(exception, "Test_named");
+            Manager.Catch_exception(exception, "Test_described", "what failed");
+            Manager.Catch_exception(exception, "Test_numbered", 1234, "with line");
             Manager.Catch_exception(exception, "Get_all_files");
 
             List<string> lines = Log_lines(tag);
             Assert.Equal(4, lines.Count);
             Assert.All(lines, line => Assert.Contains(": EXCEPTION!!!: Error - ", line));
             Assert.Contains(", method name - " + nameof(Catch_exception_logs_each_call_form_but_not_the_muted_methods) + ", Exception - " + tag, lines[0]);
-            Assert.Contains(", method name - W4_named, Exception - " + tag, lines[1]);
-            Assert.Contains("Error - what failed, Line - 0, method name - W4_described, Exception - " + tag, lines[2]);
-            Assert.Contains("Error - with line, Line - 1234, method name - W4_numbered, Exception - " + tag, lines[3]);
+            Assert.Contains(", method name - Test_named, Exception - " + tag, lines[1]);
+            Assert.Contains("Error - what failed, Line - 0, method name - Test_described, Exception - " + tag, lines[2]);
+            Assert.Contains("Error - with line, Line - 1234, method name - Test_numbered, Exception - " + tag, lines[3]);
         }
 
         [Fact]
