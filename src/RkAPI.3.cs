@@ -205,12 +205,12 @@ namespace Server
             try
             {
                 Response_info[Manager.Get_api_message_id("Eeprom_string_get", GlobalVariables.DeviceType.Robot)]
-                    .api_parameters[Requested_string_id].parameter_string = string.Empty;
+                    .api_parameters[Received_string_id].parameter_string = string.Empty;
 
                 for (int i = (message_size - 9), j = 0; j < i; j++)
                 {
                     Response_info[Manager.Get_api_message_id("Eeprom_string_get", GlobalVariables.DeviceType.Robot)]
-                    .api_parameters[Requested_string_id].parameter_string += (Convert.ToChar(incoming_packet[8 + j])).ToString();
+                    .api_parameters[Received_string_id].parameter_string += (Convert.ToChar(incoming_packet[8 + j])).ToString();
                 }
             }
             catch (Exception ex)

@@ -722,11 +722,11 @@ namespace Server
             Received_string_id = incoming_packet[5];
             try
             {
-                Response_info[Manager.Get_api_message_id("Eeprom_string_get")].api_parameters[Requested_string_id].parameter_string = string.Empty;
+                Response_info[Manager.Get_api_message_id("Eeprom_string_get")].api_parameters[Received_string_id].parameter_string = string.Empty;
                 int data_size = incoming_packet[1] - 7;
                 for (int j = 0; j < data_size; j++)
                 {
-                    Response_info[Manager.Get_api_message_id("Eeprom_string_get")].api_parameters[Requested_string_id].parameter_string += Convert.ToChar(incoming_packet[6 + j]).ToString();
+                    Response_info[Manager.Get_api_message_id("Eeprom_string_get")].api_parameters[Received_string_id].parameter_string += Convert.ToChar(incoming_packet[6 + j]).ToString();
                 }
             }
             catch (Exception e)

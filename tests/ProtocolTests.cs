@@ -56,6 +56,22 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void Late_string_reply_is_kept_under_its_own_string_id()
+        {
+            RobotAPI robot = Manager.Robot_api;
+            var strings = robot.Response_info[Id("Eeprom_string_get")].api_parameters;
+            string serial = strings[2].parameter_string, saved = strings[16].parameter_string;
+            byte[] reply = { 0xAA, 0x01, 0x00, 12, 30, (byte)Id("Eeprom_string_get"), 0x46, 16, (byte)'L', (byte)'A', (byte)'T', 0 };
+            robot.Requested_string_id = 2; // the next string is already asked for when the reply comes
+
+            robot.Analyze_incoming_eeprom_string_get_message(reply, reply.Length, 30, Id("Eeprom_string_get"), 0x46, 16);
+
+            Assert.Equal("LAT", strings[16].parameter_string);
+            Assert.Equal(serial, strings[2].parameter_string);
+            strings[16].parameter_string = saved;
+        }
+
+        [Fact]
         public void Outgoing_queue_takes_the_highest_priority_first_and_marks_stale_items()
         {
             var queue = new OutgoingPacketsQueue();
