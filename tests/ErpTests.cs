@@ -116,6 +116,8 @@ namespace Server.Tests
         [Fact]
         public void Network_connection_needs_files_sql_and_the_erp()
         {
+            int tries = Manager.Renew_communication_retry;
+            Manager.Renew_communication_retry = 3; // as if the background's three renewal tries were used: none checks beside the test
             try
             {
                 Assert.True(Manager.Check_network_connection());
@@ -126,6 +128,7 @@ namespace Server.Tests
             finally
             {
                 Manager.Check_network_connection();
+                Manager.Renew_communication_retry = tries;
             }
         }
 
