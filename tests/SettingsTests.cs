@@ -26,7 +26,7 @@ namespace Server.Tests
 
         static List<string> Log_lines(string tag) => File.ReadAllLines(Log_file()).Where(line => line.Contains(tag)).ToList();
 
-        static string New_tag() => "W4-" + Guid.NewGuid().ToString("N");
+        static string New_tag() => "TEST-" + Guid.NewGuid().ToString("N");
 
         [Fact]
         public void Start_up_fills_the_default_settings_and_writes_them_to_the_user_settings_file()
@@ -138,10 +138,10 @@ namespace Server.Tests
         [Fact]
         public void Dealer_logo_is_copied_to_company_settings_and_kept_by_later_settings_saves()
         {
-            string logo = Path.Combine(Path.GetTempPath(), "w4 dealer logo.png");
+            string logo = Path.Combine(Path.GetTempPath(), "test dealer logo.png");
             byte[] image = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 1, 2, 3 };
             File.WriteAllBytes(logo, image);
-            string copy = Manager.Application_local_folder_path + @"Company Settings\" + "w4 dealer logo.png";
+            string copy = Manager.Application_local_folder_path + @"Company Settings\" + "test dealer logo.png";
             File.Delete(copy);
 
             Manager.Set_dealer_info(DealerDetails.Logo_path, logo);
@@ -170,7 +170,7 @@ namespace Server.Tests
             string tag = New_tag();
             try
             {
-                Manager.Application_local_folder_path = @"C:\RenbeLio\W4 No Logs\";
+                Manager.Application_local_folder_path = @"C:\RenbeLio\Test No Logs\";
                 if (Directory.Exists(Manager.Application_local_folder_path + @"Logs\"))
                     Directory.Delete(Manager.Application_local_folder_path + @"Logs\", true);
                 for (int i = 0; i < 3; i++)
@@ -212,11 +212,11 @@ namespace Server.Tests
         {
             string tag = New_tag();
 
-            Manager.Show_user_message("W4 header", tag, "w4.png");
+            Manager.Show_user_message("Test header", tag, "test.png");
 
             var published = BackendFixture.Wait_for<UserMessageEvent>(e => e.Message == tag, timeout_ms: 0);
-            Assert.Equal("W4 header", published.Header);
-            Assert.Equal("w4.png", published.Image_path);
+            Assert.Equal("Test header", published.Header);
+            Assert.Equal("test.png", published.Image_path);
         }
 
         [Fact]
@@ -248,7 +248,7 @@ namespace Server.Tests
         [Fact]
         public void Old_log_files_are_deleted_and_newer_ones_kept()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "w4 old logs") + Path.DirectorySeparatorChar;
+            string folder = Path.Combine(Path.GetTempPath(), "test old logs") + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(folder);
             foreach (var (name, days) in new[] { ("old.txt", 8), ("new.txt", 6) })
             {
