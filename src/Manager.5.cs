@@ -243,7 +243,7 @@ namespace Server
             if (GlobalVariables.Bit_error_messages_table == null)
                 return new List<string>();
             long error_bit_mask = 1;
-            int max = 32;
+            int max = 64;
             Dictionary<int, string> table = new Dictionary<int, string>();
             List<string> error_messages = new List<string>();
             // fill dictionary
@@ -396,6 +396,7 @@ namespace Server
 
                         //devices
                         // insert into device table
+                        int devices_start = sqlQuery.Length;
                         sqlQuery.Append("INSERT INTO [Test Devices]");
                         sqlQuery.Append(" (");
                         for (int c = 0; c < GlobalVariables.SqlServerTestDevicesTableColumnNames.Column_names.Count(); c++)
@@ -425,6 +426,9 @@ namespace Server
                             if (d != testtype.Devices.Count() - 1)
                                 sqlQuery.Append(",");
                         }
+                        // a test with no devices inserts no device rows
+                        if (testtype.Devices.Count() == 0)
+                            sqlQuery.Length = devices_start;
 
                         //commands table
 
@@ -478,6 +482,7 @@ namespace Server
                             sqlQuery.Append(") ");
 
                             // insert into result table
+                            int results_start = sqlQuery.Length;
                             sqlQuery.Append("INSERT INTO [Test Results]");
                             sqlQuery.Append(" (");
                             for (int r = 0; r < GlobalVariables.SqlServerTestResultsTableColumnNames.Column_names.Count(); r++)
@@ -524,6 +529,9 @@ namespace Server
                                 if (r != testtype.Test_commands[c].Test_Results.Count() - 1)
                                     sqlQuery.Append(",");
                             }
+                            // a command with no expected results inserts no result rows
+                            if (testtype.Test_commands[c].Test_Results.Count() == 0)
+                                sqlQuery.Length = results_start;
                         }
                     }
 
@@ -537,17 +545,17 @@ namespace Server
                     sqlQuery.Append("SELECT @NewTestId As NewTestId,@ErrorCount As ErrorCount,@ErrorMessage As ErrorMessages;");
 
                     DataTable result = Database_api.Send_query(sqlQuery.ToString(), timeout_sec: 240);
-                    int new_test_type_id = (int)result.Rows[0]["NewTestId"];
+                    int new_test_type_id = result.Rows[0]["NewTestId"] is DBNull ? 0 : (int)result.Rows[0]["NewTestId"];
                     int error_count = result.Rows[0]["ErrorCount"] is DBNull ? 0 : (int)result.Rows[0]["ErrorCount"];
                     string error_messages = result.Rows[0]["ErrorMessages"] is DBNull ? "" : result.Rows[0]["ErrorMessages"].ToString();
                     Publish(new Server.Events.AddNewTestEvent(new_test_type_id, error_count, error_messages));
 
 
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-
-
+                    Catch_exception(e, "Insert_new_test");
+                    Publish(new Server.Events.AddNewTestEvent(0, 1, e.Message));
                 }
             }
         }

@@ -151,7 +151,7 @@ namespace Server
                                 Extract_zip_file(Application_local_folder_path + "Local DB Tamplate.zip", Application_local_folder_path + "Local DB\\");
                                 Local_db_tamplates_exist = true;
                             }
-                            catch (Exception e) { }
+                            catch (Exception e) { Catch_exception(e, "Background_tasks_handler", 2767, "Local DB templates extract failed"); }
 
                             break;
                         #endregion
@@ -179,7 +179,7 @@ namespace Server
                                 Publish(new ServerPropertiesEvent(GlobalVariables.Tests_type_table, GlobalVariables.Software_version_table, null, null, Work_offline, true, Remote_sql_server_tables_to_backup.Count, null, true));
                                 DataTable native_table = Remote_sql_server_tables_to_backup.First().Table;
 
-                                native_table.Columns.Add("last update date");
+                                if (!native_table.Columns.Contains("last update date")) native_table.Columns.Add("last update date");
                                 foreach (DataRow row in Remote_sql_server_tables_to_backup.First().Table.Rows)
                                 {
                                     row["last update date"] = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
@@ -206,6 +206,7 @@ namespace Server
                             }
                             catch (Exception e)
                             {
+                                Catch_exception(e, "Background_tasks_handler", 2796, "STM files extract failed");
                                 Add_line_to_log_file("Check For STM Files", "State - " + Stm_files_exist.ToString());
                             }
                             break;

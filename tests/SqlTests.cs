@@ -196,6 +196,7 @@ namespace Server.Tests
 
             Manager.Database_api.Database_initial_catalog = "SW_ROBOTESTS";
             Manager.Database_api.Add_row("[Test Types]", new[] { "Test Name", "Robot Type" }, new[] { "SQL test " + bit_id, "4" });
+            Assert.Equal("nvarchar", Manager.Database_api.Get_column_type("Test Types", "Test Name"));
             int last = (int)Query("SELECT MAX([Test ID]) FROM [SW_ROBOTESTS].[dbo].[Test Types]").Rows[0][0];
             Assert.Equal(last + 1, Manager.Get_last_test_id());
         }

@@ -286,6 +286,15 @@ namespace Server.Tests
                 DataTable rows = Manager.Database_api.Send_query("SELECT t.[Test Name], t.[Robot Configuration], d.[Default Com], c.[Command Name], c.[Parameters], r.[Max Expected Value], r.[Expected Values] FROM [Test Types] t JOIN [Test Devices] d ON d.[Test ID] = t.[Test ID] JOIN [Test Commands] c ON c.[Test Id] = t.[Test ID] JOIN [Test Results] r ON r.[Test Id] = t.[Test ID] WHERE t.[Test ID] = " + added.New_test_id, 240);
                 DataRow row = Assert.Single(rows.Rows.Cast<DataRow>());
                 Assert.Equal(new object[] { "Inserted", "3", "COM3", "Telemetry", "{0:3}", 26000, "1,2" }, row.ItemArray);
+
+                // a test with no devices and a command with no expected results
+                var bare = new TestType { Test_name = "Inserted bare", Robot_type = 4, Required_loops = 1 };
+                bare.Test_commands.Add(new TestCommandType { Command_id = 1, Loop_id = 1, Command_name = "Message", Pass_next_command = -1, Fail_next_command = "-1", Ok_button_text = DialogsUserButton.Ok });
+                since = DateTime.Now;
+                Manager.Insert_new_test(new List<TestType> { bare });
+                added = BackendFixture.Wait_for<AddNewTestEvent>(null, 10000, since);
+                Assert.Equal(0, added.Error_count);
+                Assert.Equal("Message", Manager.Database_api.Send_query("SELECT [Command Name] FROM [Test Commands] WHERE [Test Id] = " + added.New_test_id, 240).Rows[0][0]);
             }
             finally
             {

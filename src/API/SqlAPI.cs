@@ -77,6 +77,7 @@ namespace Server.API
 			}
 			else
 			{
+				Disconnect();
 				return;
 			}
 
@@ -415,10 +416,12 @@ namespace Server.API
 			}
 			catch (Exception ex)
 			{
+				Disconnect();
 				if (ex.Message.Contains("Execution Timeout Expired."))
 				{
 					return null;
 				}
+				Manager.Catch_exception(ex, "Send_query");
 			}
 			return query_data_table;
 		}
@@ -454,7 +457,8 @@ namespace Server.API
 			DataTable query_data_table = new DataTable();
 			sql_params.Select_command.Connection = sql_params.Connection;
 			sql_params.Select_command.CommandText =
-				"SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " + table_name + " AND COLUMN_NAME = @column_name";
+				"SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @table_name AND COLUMN_NAME = @column_name";
+			sql_params.Select_command.Parameters.AddWithValue("@table_name", (object)table_name ?? string.Empty);
 			sql_params.Select_command.Parameters.AddWithValue("@column_name", (object)column_id_name ?? string.Empty);
 			sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
@@ -660,6 +664,11 @@ namespace Server.API
 			((System.ComponentModel.ISupportInitialize)(data_set)).BeginInit();
 			sql_params.Data_adapter.Fill(data_set);
 			data_table = data_set.Tables[0];
+			if (data_table.Rows.Count == 0)
+			{
+				Disconnect();
+				return date_max;
+			}
 			DateTime modify_date;
 			DateTime.TryParse(data_table.Rows[0]["modify_date"].ToString(), out modify_date);
 
@@ -673,8 +682,10 @@ namespace Server.API
 			((System.ComponentModel.ISupportInitialize)(data_set)).BeginInit();
 			sql_params.Data_adapter.Fill(data_set);
 			data_table = data_set.Tables[0];
-			DateTime update_date;
-			DateTime.TryParse(data_table.Rows[1]["last_user_update"].ToString(), out update_date);
+			DateTime update_date = new DateTime();
+			// the second fill adds its rows after the table's own row: no second row when the table has no usage statistics
+			if (data_table.Rows.Count > 1)
+				DateTime.TryParse(data_table.Rows[1]["last_user_update"].ToString(), out update_date);
 
 			date_max = new DateTime[] { modify_date, update_date }.Max();
 
