@@ -125,8 +125,8 @@ namespace Server
         public static uint Get_debug_bitmap()
         {
             uint debug_bitmap = 0;
+            Robot_api.Eeprom_params_received.Reset(); // before the request: a quick reply must not be cleared
             Get_robot_debug_misc_bitmap();
-            Robot_api.Eeprom_params_received.Reset();
             if (Robot_api.Eeprom_params_received.WaitOne(LONG_TIME_FOR_ROBOT_RESPONSE))
             {
                 debug_bitmap = (uint)RobotAPI.Requested_eeprom_param_value;
@@ -361,8 +361,9 @@ namespace Server
                 }
                 Debug_excel.Add_row(Sheets_name[sheet_name], row_values, true);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                Catch_exception(exception, MethodInfo.GetCurrentMethod().Name, 1268);
                 return;
             }
         }

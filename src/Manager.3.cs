@@ -95,12 +95,14 @@ namespace Server
                     {
                         unfixed_debugs.Add(debug);
                         log_data.Remove(debug);
+                        removed = true;
                     }
                 }
                 else
                 {
                     unfixed_debugs.Add(debug);
                     log_data.Remove(debug);
+                    removed = true;
                 }
 
                 if (removed)
@@ -427,7 +429,7 @@ namespace Server
                 path = software_version_local_full_path;
             }
 
-            await Burn_new_software_verion(robot_type, baud_rate, path, com_port, false);
+            await Burn_new_software_verion(robot_type, baud_rate, path, com_port, verify);
             Robot_enable_periodic_communication(true, 0);
             Get_robot_eeprom_strings(0, 3, LONG_TIME_FOR_ROBOT_RESPONSE);
         }
@@ -452,7 +454,10 @@ namespace Server
         public static void Robot_check_rom_crc()
         {
             if (!Robot_info.Rom_crc.HasValue)
+            {
                 Publish(new RomCrcTestEvent(false, 0, "Unknown Rom CRC", false));
+                return;
+            }
 
             bool robot_connected = false;
             for (int i = 0; i < 3; i++)
@@ -662,8 +667,6 @@ namespace Server
                         testing_param.range2.Add(long_byte[1]);
                         testing_param.range2.Add(long_byte[2]);
                         testing_param.range2.Add(long_byte[3]);
-                        testing_param.range2.Add(long_byte[0]);
-                        testing_param.range2.Add(long_byte[1]);
                         break;
                     default:
                         break;

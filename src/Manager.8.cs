@@ -426,13 +426,10 @@ namespace Server
                         try
                         {
                             stm_software_programmer.Start(true, update_version_data);
-
+                            stm_software_programmer.Software_version_program_start();
+                            update_result = stm_software_programmer.m_result;
                         }
                         catch (Exception ex) { update_result = 1; };
-
-                        stm_software_programmer.Start(true, update_version_data);
-                        stm_software_programmer.Software_version_program_start();
-                        update_result = stm_software_programmer.m_result;
                         bool connection_ok = false;
                         for (int i = 0; i < 5; i++)
                         {

@@ -162,6 +162,7 @@ namespace Server.Tests
                 Assert.Equal(new[] { "Unfixed Rows", "blade check" }, loaded.Unfixed_debugs);
                 Assert.Contains("Date 17/12/2026 08:00:00 => Date 17/12/2026 08:00:00 T*08:00:00:01", loaded.Fixed_debugs);
                 Assert.Contains("T*08:00:03:00 => Removed.", loaded.Fixed_debugs);
+                Assert.Contains("blade check => Removed.", loaded.Fixed_debugs);
 
                 DebugFileAnalizeEvent around = Load("card.sd", new TimeSpan(8, 30, 0));
                 Assert.Equal(new TimeSpan(8, 30, 0), around.auto_stop_time_span);
