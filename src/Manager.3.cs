@@ -445,8 +445,9 @@ namespace Server
             {
                 Robot_api.Robot_set_eeprom_param(eeprom_param, gsm_enable_value, false, LONG_TIME_FOR_ROBOT_RESPONSE);
                 Thread.Sleep(400);
+                Robot_api.Eeprom_params_received.Reset();
                 Robot_api.Robot_get_eeprom_param(eeprom_param);
-                if (RobotAPI.Requested_eeprom_param_value == gsm_enable_value)
+                if (Robot_api.Eeprom_params_received.WaitOne(TIME_FOR_ROBOT_RESPONSE) && RobotAPI.Requested_eeprom_param_value == gsm_enable_value)
                     return true;
             }
             return false;
