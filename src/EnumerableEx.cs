@@ -8,24 +8,25 @@ namespace Server
         public static IEnumerable<TReturn> ZipAll<T1, T2, TReturn>(this IEnumerable<T1> first, 
             IEnumerable<T2> second, Func<T1, T2, TReturn> f, T1 seed1, T2 seed2)
         {
-            IEnumerator<T1> iter1 = first.GetEnumerator();
-            IEnumerator<T2> iter2 = second.GetEnumerator();
-
-            while (iter1.MoveNext())
+            using (IEnumerator<T1> iter1 = first.GetEnumerator())
+            using (IEnumerator<T2> iter2 = second.GetEnumerator())
             {
-                if (iter2.MoveNext())
+                while (iter1.MoveNext())
                 {
-                    yield return f(iter1.Current, iter2.Current);
+                    if (iter2.MoveNext())
+                    {
+                        yield return f(iter1.Current, iter2.Current);
+                    }
+                    else
+                    {
+                        yield return f(iter1.Current, seed2);
+                    }
                 }
-                else
-                {
-                    yield return f(iter1.Current, seed2);
-                }
-            }
 
-            while (iter2.MoveNext())
-            {
-                yield return f(seed1, iter2.Current);
+                while (iter2.MoveNext())
+                {
+                    yield return f(seed1, iter2.Current);
+                }
             }
         }
 

@@ -111,7 +111,7 @@ namespace Server
 
         public static Double Convert_meter_to_feet(int meter)
         {
-            return 328084L * meter / 100000L;
+            return (double)328084L * meter / 100000L;
         }
 
 

@@ -34,7 +34,8 @@ namespace Server
             }
             catch (Exception e)
             {
-                return e.Message;
+                (e as WebException)?.Response?.Close(); // an error status holds its connection until its response is closed
+                return "ERROR " + e.Message; // marked as a failure, never taken for the server's answer
             }
 
             using (sr) // closing the response stream frees the connection for the next request
@@ -117,11 +118,7 @@ namespace Server
             webClient.Credentials = new NetworkCredential(user_name, password);
             webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(Completed);
             webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
-            webClient.DownloadFileAsync(new Uri(uri), local_path);
-            while(!Download_complete)
-            {
-                System.Threading.Thread.Sleep(10);
-            }
+            webClient.DownloadFile(new Uri(uri), local_path); // waits on no completion event and no shared flag; a failed download throws
         }
 
         private static void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)

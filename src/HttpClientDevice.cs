@@ -134,7 +134,7 @@ namespace Server
                     if (data.Length > 0)
                         Add_incoming_bytes(data, data.Length);
                 }
-                else if (answer.StartsWith("ERROR")) // the relay ended the session
+                else if (answer.StartsWith("ERROR")) // the relay ended the session or cannot be reached
                     Session_open = false;
                 Thread.Sleep(Pull_data_interval);
             }

@@ -419,8 +419,12 @@ namespace Server
                 if (!(File.Exists(software_version_local_full_path)))
                 {
                     long server_software_version_size = 0;
-                    await File_download_http(Robot_info.Software_update_version_path, software_version_local_full_path);
-                    server_software_version_size = new FileInfo(software_version_local_full_path).Length;
+                    try
+                    {
+                        await File_download_http(Robot_info.Software_update_version_path, software_version_local_full_path);
+                        server_software_version_size = new FileInfo(software_version_local_full_path).Length;
+                    }
+                    catch (Exception) { } // a failed download counts as no file on the server
                     if (server_software_version_size == 0)
                         Publish(new UpdateProgressBarEvent(GlobalVariables.ProcesState.file_download, 0, "Can't find the file in the server, Please check your FTP connection."));
                     else

@@ -284,7 +284,8 @@ namespace Server
                                 break;
                             case CommandFunctions.Save_configuration_parameter:
                                 long parameter_value_1 = Get_configuration_param_value(command);
-                                Configuration_parameters.Add(command.Parameters, parameter_value_1);
+                                Configuration_parameters[command.Parameters] = parameter_value_1;
+                                Get_response = true;
                                 break;
 
                         }
@@ -590,7 +591,7 @@ break;
                         if (Int32.TryParse(command.Fail_next_command, out next_command_id))
                         {
                             await Send_test_message_event(command.Fail_user_message, command.Fail_Image_Path, DialogsUserButton.Ok, second_user_button);
-                            Current_test.Current_command = Current_test.Test_commands.Find(next_command => next_command.Command_id == next_command_id);
+                            Current_test.Current_command = Current_test.Test_commands.Find(next_command => next_command.Command_id == next_command_id && next_command.Loop_id == Loop_index);
                         }
                         else
                         {
@@ -606,7 +607,7 @@ break;
                                     {
                                         next_command_id = i.range2[i.range1.FindIndex(a => a == errorId)];
 
-                                        Current_test.Current_command = Current_test.Test_commands.Find(next_command => next_command.Command_id == next_command_id);
+                                        Current_test.Current_command = Current_test.Test_commands.Find(next_command => next_command.Command_id == next_command_id && next_command.Loop_id == Loop_index);
                                         test_end = false;
                                         break;
                                     }
@@ -615,7 +616,7 @@ break;
 
                             }
                             if (test_end) await Finish_diagnostic_test(TestState.Finish_Fail);
-                            else await Send_test_message_event(command.Fail_user_message, command.Fail_Image_Path, second_user_button);
+                            else await Send_test_message_event(command.Fail_user_message, command.Fail_Image_Path, DialogsUserButton.Ok, second_user_button);
                         }
                         break;
 
@@ -883,7 +884,7 @@ break;
                 }
                 else
                 {
-                    Bit_errors_messages.Add("error number: " + bit_errors.ToString());
+                    if (bit_errors != 0) Bit_errors_messages.Add("error number: " + bit_errors.ToString());
                     Bit_test_pass = (bit_errors == 0) ? true : false;
                 }
             if (pass != null )  Bit_test_pass = (bool) pass;

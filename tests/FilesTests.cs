@@ -20,8 +20,7 @@ namespace Server.Tests
     public class FilesTests
     {
         /// <summary>
-        /// The background's download round ends with this (state Finish). HttpAPI.File_download waits on one shared
-        /// flag, so the tests download only when the background does not.
+        /// The background's download round ends with this (state Finish): the tests start once the background's files are in place.
         /// </summary>
         static ServerPropertiesEvent Downloads_done(DateTime? since = null) =>
             BackendFixture.Wait_for<ServerPropertiesEvent>(e => e.Is_downloading == false && e.Files_count == 0, 60000, since);
@@ -87,6 +86,40 @@ namespace Server.Tests
             {
                 File.Delete(Served() + relative);
                 File.Delete(Local(relative));
+            }
+        }
+
+        /// <summary>A UI thread busy in a call: what is posted to it does not run until the call returns.</summary>
+        class Busy_ui_context : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) { }
+        }
+
+        [Fact]
+        public void Http_download_ends_on_a_ui_thread_and_reports_a_failure()
+        {
+            string url = Manager.Http_server_folder_path + "Software Versions/";
+            string local = Path.GetTempFileName();
+            Exception failure = null;
+            var ui = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new Busy_ui_context());
+                HttpAPI.File_download(url + "RK_513.bin", local, "FTP_USER", "FTP_PASSWORD").Wait();
+                try { HttpAPI.File_download(url + "RK_missing.bin", local + ".missing", "FTP_USER", "FTP_PASSWORD").Wait(); }
+                catch (Exception e) { failure = e; }
+            }) { IsBackground = true };
+            try
+            {
+                ui.Start();
+                Assert.True(ui.Join(30000), "the download did not end");
+                Assert.True(File.ReadAllBytes(local).SequenceEqual(File.ReadAllBytes(Served() + "Software Versions/RK_513.bin")));
+                Assert.NotNull(failure);
+                Assert.StartsWith("ERROR", HttpAPI.Get_command(url + "RK_missing.bin"));
+            }
+            finally
+            {
+                File.Delete(local);
+                File.Delete(local + ".missing");
             }
         }
 

@@ -24,6 +24,7 @@ namespace Server.Tests
             Assert.Equal(-128, GlobalFunctions.Convert_ubyte_to_sbyte(0x80));
             Assert.Equal(new byte[] { 0x12, 0x34 }, GlobalFunctions.Convert_short_value_to_byte_array(0x1234));
             Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, GlobalFunctions.Convert_long_value_to_byte_array(0x12345678));
+            Assert.Equal(3.28084, GlobalFunctions.Convert_meter_to_feet(1), 5);
         }
 
         [Fact]
