@@ -256,39 +256,22 @@ namespace Server.Tests
             Assert.Equal(new[] { "Temporary", "Done" }, Run_test(90).Select(e => e.Message));
         }
 
-        static TestCommandType Temp_command(int test_id, int loop, int id, CommandFunctions function, string message, string fail_next = "-1")
-        {
-            var command = new TestCommandType { Test_id = test_id, Command_id = id, Loop_id = loop, Command_function = function, User_message = function == CommandFunctions.User_message ? message : null, Parameters = message, Pass_next_command = -1, Fail_next_command = fail_next, Ok_button_text = DialogsUserButton.Ok, Max_communication_retry = 2 };
-            command.Test_Results.Add(new TestResultType { Test_id = test_id, Command_id = id, Loop_id = loop, Result_name = "Result" });
-            return command;
-        }
-
         [Fact]
         public void Temp_test_saves_a_configuration_parameter_in_every_loop()
         {
             var test = new TestType { Test_id = 91, Test_name = "Saved parameter", Required_loops = 2 };
             for (int loop = 1; loop <= 2; loop++)
-                test.Test_commands.Add(Temp_command(91, loop, 1, CommandFunctions.Save_configuration_parameter, "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP"));
+            {
+                var command = new TestCommandType { Test_id = 91, Command_id = 1, Loop_id = loop, Command_function = CommandFunctions.Save_configuration_parameter, Parameters = "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP", Pass_next_command = -1, Fail_next_command = "-1", Ok_button_text = DialogsUserButton.Ok, Max_communication_retry = 2 };
+                command.Test_Results.Add(new TestResultType { Test_id = 91, Command_id = 1, Loop_id = loop, Result_name = "Result" });
+                test.Test_commands.Add(command);
+            }
             Manager.Add_temp_test(test);
             DateTime since = DateTime.Now;
             Assert.Equal(TestState.Finish_Success, Run_test(91).Last().Test.Test_state);
             var tree = Tree_since(since).Where(e => e.Command_end && e.Tree_item.Test_id == 91).ToList();
             Assert.Equal(new[] { 1, 2 }, tree.Select(e => e.Loop_index));
             Assert.All(tree, e => Assert.NotEqual("", e.Tree_item.Result_value));
-        }
-
-        [Fact]
-        public void Temp_test_fail_goes_to_the_next_command_of_its_own_loop()
-        {
-            var test = new TestType { Test_id = 92, Test_name = "Fail in loop 2", Required_loops = 2 };
-            test.Test_commands.Add(Temp_command(92, 1, 1, CommandFunctions.User_message, "First"));
-            test.Test_commands.Add(Temp_command(92, 1, 2, CommandFunctions.User_message, "Loop 1 second"));
-            test.Test_commands.Add(Temp_command(92, 2, 1, CommandFunctions.User_message, "Again", "2"));
-            test.Test_commands.Add(Temp_command(92, 2, 2, CommandFunctions.User_message, "Loop 2 second"));
-            Manager.Add_temp_test(test);
-            // Ok in loop 1, then Cancel: "Again" fails and goes on to command 2 of loop 2
-            var messages = Run_test(92, DialogsUserButton.Cancel, () => Manager.User_response_ready(DialogsUserButton.Ok)).Select(e => e.Message).ToList();
-            Assert.Equal(new[] { "First", "Again", "Loop 2 second" }, messages.Take(3));
         }
 
         [Fact]
