@@ -102,8 +102,8 @@ namespace Server
             {
                 foreach (RcAPI.RobotCalibration item in Enum.GetValues(typeof(RcAPI.RobotCalibration)))
                 {
-                    Manager.Robot_api.Robot_start_bit((byte)BitTestType.normal, item.GetHashCode());
                     Bit_results_received.Reset();
+                    Manager.Robot_api.Robot_start_bit((byte)BitTestType.normal, item.GetHashCode());
                     if (Bit_results_received.WaitOne(1000) && Response_info[3].api_parameters[0].parameter == 0)
                     {
                         calibration_states.Add(item.GetHashCode(), true);

@@ -318,7 +318,7 @@ namespace Server
 
                     Response_info[22].api_parameters[0].parameter_string = string.Empty;
 
-                    for (int i = 0; i < string_size + 1; i++)
+                    for (int i = 0; i < string_size; i++)
                     {
                         Response_info[22].api_parameters[0].parameter_string += (Convert.ToChar(incoming_packet[10 + i])).ToString();
                     }
@@ -327,7 +327,7 @@ namespace Server
                 case MiscellaneousType.get_wire_history_frequencies_table:
                     if (message_size > 40)
                     {
-                        for (int i = (message_size - 9), j = 0; j < i + 1; j = j + 2)
+                        for (int i = (message_size - 11), j = 0; j < i - 1; j = j + 2)
                         {
                             Response_info[22].api_parameters[(j / 2) + 1].parameter =
                                 GlobalFunctions.Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10 + j));

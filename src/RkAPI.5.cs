@@ -280,7 +280,9 @@ namespace Server
             parameters_to_send.Add(two_bytes[0]);
             parameters_to_send.Add(two_bytes[1]);
             parameters_to_send.Add(left_pwm);
+            parameters_to_send.Add(right_pwm);
             parameters_to_send.Add(left_direction);
+            parameters_to_send.Add(right_direction);
 
             Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Mow_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
             return;
@@ -341,8 +343,8 @@ namespace Server
             {
                 foreach (RobotCalibration robot_calibration in Enum.GetValues(typeof(RobotCalibration)))
                 {
-                    Manager.Robot_api.Robot_start_bit(2, robot_calibration.GetHashCode());
                     Bit_results_received.Reset();
+                    Manager.Robot_api.Robot_start_bit(2, robot_calibration.GetHashCode());
                     if (Bit_results_received.WaitOne(2500) && Response_info[3].api_parameters[0].parameter == 0)
                     {
                         calibrations_state_info.Add(robot_calibration.GetHashCode(), true);
@@ -476,8 +478,8 @@ namespace Server
 
                 eeprom_log_row[(int)OperationEventLogColumns.operation_mode] = operation_mode_robot_type != 65535 ? operation_mode_robot_type.ToString() : "Not Set";
                 eeprom_log_row[(int)OperationEventLogColumns.zone_percent] = zone_percent_robot_type != 255 ? zone_percent_robot_type.ToString() : "Not Set";
-                eeprom_log_row[(int)OperationEventLogColumns.operation_stop_reason] = operation_stop_reason_robot_type < GlobalVariables.Operation_stop_reason_type_name.Length ? Operation_stop_reason_type_name[operation_stop_reason_robot_type] : "";
-                eeprom_log_row[(int)OperationEventLogColumns.current_zone] = current_zone_robot_type < 255 ? Zone_name[current_zone_robot_type] : "None";
+                eeprom_log_row[(int)OperationEventLogColumns.operation_stop_reason] = operation_stop_reason_robot_type >= 0 && operation_stop_reason_robot_type < GlobalVariables.Operation_stop_reason_type_name.Length ? Operation_stop_reason_type_name[operation_stop_reason_robot_type] : "";
+                eeprom_log_row[(int)OperationEventLogColumns.current_zone] = current_zone_robot_type >= 0 && current_zone_robot_type < 255 ? Zone_name[current_zone_robot_type] : "None";
                 eeprom_log.Rows.Add(eeprom_log_row);
             }
 

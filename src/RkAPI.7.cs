@@ -381,7 +381,7 @@ namespace Server
 
         public enum MiscellaneousMiscInformationIndex
         {
-            Charge_stage = 1,
+            Charge_stage = 0,
             Automatic_operation_start_automatically,
             Zone_get_next_active_zone,
             Zone_active_ZONE_TYPE_ALL,

@@ -365,6 +365,7 @@ namespace Server
             while (true)
             {
                 outgoing_packets_queue.m_outgoing_communication_auto_reset_event.WaitOne();
+                outgoing_packets_queue.m_outgoing_communication_auto_reset_event.Reset();
                 int queue_size = outgoing_packets_queue.Count;
 
                 while (queue_size > 0)
@@ -414,7 +415,6 @@ namespace Server
                     }
                     queue_size = outgoing_packets_queue.Count;
                 }
-                outgoing_packets_queue.m_outgoing_communication_auto_reset_event.Reset();
             }
         }
 
@@ -819,7 +819,7 @@ namespace Server
                     }
                     else if (Manager.Robot_info.Robot_type == RobotType.RK_robot)
                     {
-                        message_to_send = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 5).ToString();
+                        message_to_send = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 9).ToString();
                         if (message_to_send != "0")
                             Manager.Send_robot_message_Notification(message_to_send, RobotMessageType.System_failure);
                     }
@@ -835,7 +835,7 @@ namespace Server
                     }
                     else if (Manager.Robot_info.Robot_type == RobotType.RK_robot)
                     {
-                        message_to_send = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 5).ToString();
+                        message_to_send = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 7).ToString();
                         if (message_to_send != "0")
                             Manager.Send_robot_message_Notification(message_to_send, RobotMessageType.Stop_reason);
                     }

@@ -35,8 +35,8 @@ namespace Server
             {
                 foreach (RobotCalibration calib_id in Enum.GetValues(typeof(RobotCalibration))) // IO,CI,LI,MO
                 {
-                    Manager.Robot_api.Robot_start_bit(2, calib_id.GetHashCode()); // Bit_Normal_Stop_Type
                     Bit_results_received.Reset();
+                    Manager.Robot_api.Robot_start_bit(2, calib_id.GetHashCode()); // Bit_Normal_Stop_Type
                     if ((Bit_results_received.WaitOne(1000)) && ((Response_info[3].api_parameters[0].parameter) == 0))
                     {
                         robot_calibrations.Add(calib_id.GetHashCode(), true);
@@ -427,8 +427,8 @@ namespace Server
                     new_row[(int)DataTableFieldName.time] = (time_minutes != 65535) ? GlobalFunctions.Convert_time_minutes_robot_to_pc(time_minutes).ToString() : "";
                     new_row[(int)DataTableFieldName.battery_before] = (battery_before_mowing != 65535) ? battery_before_mowing.ToString() : "Not Set";
                     new_row[(int)DataTableFieldName.cutting_height] = (cutting_height != 255) ? cutting_height.ToString() : "Not Set";
-                    new_row[(int)DataTableFieldName.reason] = (stop_reason_type < Operation_stop_reason_type_name.Length) ? Operation_stop_reason_type_name[stop_reason_type] : "";
-                    new_row[(int)DataTableFieldName.zone_in_progress] = (last_zone_in_progress < 255) ? GlobalVariables.Zone_name[last_zone_in_progress] : "None";
+                    new_row[(int)DataTableFieldName.reason] = (stop_reason_type >= 0 && stop_reason_type < Operation_stop_reason_type_name.Length) ? Operation_stop_reason_type_name[stop_reason_type] : "";
+                    new_row[(int)DataTableFieldName.zone_in_progress] = (last_zone_in_progress >= 0 && last_zone_in_progress < 255) ? GlobalVariables.Zone_name[last_zone_in_progress] : "None";
 
 
                     operation_events_log.Rows.Add(new_row);

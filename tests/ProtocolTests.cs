@@ -73,6 +73,31 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void Wire_history_reply_is_read_within_its_frame()
+        {
+            // extended frame: header, misc type 54, twenty 16-bit values, checksum
+            var reply = new List<byte> { 0xAA, 0x01, 0x00, 51, 30, (byte)Id("Miscellaneous"), 0, 0, 0x00, 54 };
+            for (int k = 0; k < 20; k++)
+                reply.AddRange(GlobalFunctions.Convert_short_value_to_byte_array((short)(900 - 15 * k)));
+            reply.Add(0);
+            byte[] frame = reply.ToArray();
+            frame[50] = GlobalFunctions.Check_sum(frame, frame.Length);
+
+            Manager.Robot_api.Analyze_incoming_miscellaneous_message(frame, frame.Length, 30, Id("Miscellaneous"), 0, 0);
+
+            var values = Manager.Robot_api.Response_info[Id("Miscellaneous")].api_parameters;
+            Assert.Equal(900, values[1].parameter);
+            Assert.Equal(615, values[20].parameter);
+        }
+
+        [Fact]
+        public void Misc_information_indexes_are_distinct()
+        {
+            var values = System.Enum.GetValues(typeof(RkAPI.MiscellaneousMiscInformationIndex)).Cast<int>().ToList();
+            Assert.Equal(values.Count, values.Distinct().Count());
+        }
+
+        [Fact]
         public void Outgoing_queue_takes_the_highest_priority_first_and_marks_stale_items()
         {
             var queue = new OutgoingPacketsQueue();

@@ -145,6 +145,18 @@ namespace Server.Tests
             {
                 Manager.Robot_drive_motors_enable(0, 0, 0, 0);
             }
+            try
+            {
+                Manager.Robot_mow_motors_enable(0, 30, 50, 0, 0);
+                Thread.Sleep(200);
+                Assert.True(Manager.Get_robot_telemetry());
+                Assert.Equal(30 * 12, Telemetry("mow_left_measured_rpm"));
+                Assert.Equal(50 * 12, Telemetry("mow_right_measured_rpm"));
+            }
+            finally
+            {
+                Manager.Robot_mow_motors_enable(0, 0, 0, 0, 0);
+            }
 
             Manager.Robot_enable_periodic_communication(false); // no keep-alive answer overwrites the miscellaneous result
             try
@@ -224,6 +236,23 @@ namespace Server.Tests
             Assert.Contains(logs.Operation_events_log_table.Rows.Cast<System.Data.DataRow>(), row => (string)row["Operation Date"] != "Not Set");
             long volt = Manager.Get_robot_eeprom_parameter_value_by_index(111);
             Assert.Equal(volt == 65535 ? "Not Set" : volt.ToString(), logs.Battery_run_time_log_table.Rows[0]["Battery Voltage"]);
+
+            // an unset stop reason and zone (read as -1) leave the table whole
+            var unset = Eeprom_param_values.Where(p => p.Parameter_id == 230 || p.Parameter_id == 240).ToDictionary(p => p, p => p.Parameter_value);
+            Assert.Equal(2, unset.Count);
+            try
+            {
+                foreach (var cell in unset.Keys)
+                    cell.Parameter_value = -1;
+                since = DateTime.Now;
+                Manager.Get_operation_log_data();
+                Assert.Equal(10, BackendFixture.Wait_for<OperationLogResponseEvent>(null, 1000, since).Operation_events_log_table.Rows.Count);
+            }
+            finally
+            {
+                foreach (var cell in unset)
+                    cell.Key.Parameter_value = cell.Value;
+            }
 
             // the battery log cells (81..130), to be written back after the erase
             var battery_log = Eeprom_param_values.Where(p => p.Parameter_id >= 81 && p.Parameter_id <= 130).ToDictionary(p => p.Parameter_id, p => p.Parameter_value);
