@@ -292,11 +292,12 @@ namespace Server
                     }
                     break;
                 case BackgroundThreadState.Install_dongle_drivers:
+                {
                     if (User_type != UserType.Dev) return false;//dev only
                     //get less device name- select only dongle 
-                    ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from Win32_PnPSignedDriver");
+                    using ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from Win32_PnPSignedDriver");
 
-                    ManagementObjectCollection devices = searcher.Get();
+                    using ManagementObjectCollection devices = searcher.Get();
                     //check dongle driver installation if driver no installed 
                     if (!Server.Properties.Settings.Default.Ble_dongle_driver_install)
                     {
@@ -315,6 +316,7 @@ namespace Server
                         return true;
                     }
                     break;
+                }
                 case BackgroundThreadState.Save_debug_param:
                     if (Enable_excel_file && Debug_selection_data_to_save != null && Debug_selection_data_to_save.Count() > 0)
                     {
@@ -763,7 +765,7 @@ namespace Server
             {
                 Server.Properties.Settings.Default.Last_used_com_ports = new StringCollection { port_name };
                 Server.Properties.Settings.Default.Save();
-                Server.Properties.Settings.Default.Upgrade();
+                Server.Properties.Settings.Default.Reload();
             }
 
             else if (Server.Properties.Settings.Default.Last_used_com_ports[0] != port_name)
@@ -780,7 +782,7 @@ namespace Server
                 }
                 else Server.Properties.Settings.Default.Last_used_com_ports.Insert(0, port_name); // add com name to top of list
                 Server.Properties.Settings.Default.Save();
-                Server.Properties.Settings.Default.Upgrade();
+                Server.Properties.Settings.Default.Reload();
             }
 
 

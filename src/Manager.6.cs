@@ -243,7 +243,7 @@ namespace Server
             Server.Properties.Settings.Default.time_format_twelve_hours = new_settings.time_format_twelve_hours;
             Server.Properties.Settings.Default.Dealer_logo_image_path = new_settings.Dealer_logo_image_path;
             Server.Properties.Settings.Default.Save();
-            Server.Properties.Settings.Default.Upgrade();
+            Server.Properties.Settings.Default.Reload();
         }
 
         public static void Set_server_settings(ServerSettingsInfo new_settings)
@@ -272,7 +272,7 @@ namespace Server
                         FileInfo local_file = new FileInfo(Application_local_folder_path + file.Path.Trim('/'));
                         if (local_file.Name == "web.config")
                         {
-                            break;
+                            continue;
                         }
 
                         if (!File.Exists(Application_local_folder_path + file.Path.Replace('/', '\\')))
@@ -428,6 +428,11 @@ namespace Server
         {
             if (start_connection)
             {
+                if (robot_serial == string.Empty || station_name == string.Empty)
+                {
+                    Show_user_message("Remote Access", "Please enter a vaild robot serial and station name");
+                    return;
+                }
                 Search_robot_enable = false;
                 Robot_enable_keep_alive(false);
                 Robot_reset_sleep_counter(false);
@@ -436,11 +441,6 @@ namespace Server
                 Devices[0].Connection_type = ConnectionType.Http_client;
                 Robot_api.Set_Connection_Type(Devices[0].Connection_type);
                 await Task.Delay(LONG_TIME_FOR_ROBOT_RESPONSE);
-                if (robot_serial == string.Empty || station_name == string.Empty)
-                {
-                    Show_user_message("Remote Access", "Please enter a vaild robot serial and station name");
-                    return;
-                }
                 int session_id = Server.Properties.Settings.Default.Remote_access_session_id;
                 Add_line_to_log_file("Remote Access", "Robot Serial: " + robot_serial + ", station: " + station_name + ", session ID: " + session_id + ", server type: " + ((HttpClientDevice)Robot_api.Communication_device).Get_http_server_type().ToString());
                 Robot_api.Communication_device.Update_port_parameters(robot_serial, station_name, session_id, true);
@@ -450,13 +450,16 @@ namespace Server
                     Server.Properties.Settings.Default.Remote_access_session_id = ((HttpClientDevice)Robot_api.Communication_device).Get_Session_id();
                     Server.Properties.Settings.Default.Remote_access_staion_name = station_name;
                     Server.Properties.Settings.Default.Save();
-                    Server.Properties.Settings.Default.Upgrade();
+                    Server.Properties.Settings.Default.Reload();
                     Publish(new RemoteAccessEvent(true, station_name, Server.Properties.Settings.Default.Remote_access_session_id, robot_serial));
                     await Task.Delay(SHORT_TIME_FOR_ROBOT_RESPONSE);
                 }
                 else
                 {
                     Devices[0].Connection_type = ConnectionType.Serial_port;
+                    Robot_api.Set_Connection_Type(Devices[0].Connection_type);
+                    Robot_enable_keep_alive(true);
+                    Robot_reset_sleep_counter(true);
                     Publish(new RemoteAccessEvent(false, station_name, Server.Properties.Settings.Default.Remote_access_session_id, robot_serial));
                 }
                 Search_robot_enable = true;

@@ -276,7 +276,7 @@ namespace Server
                     // list Last() throws, and the catch below publishes a failure.
                     path = Get_robot_settings_List().Last().Value;
                 }
-                StreamReader str = new StreamReader(File.OpenRead(path));
+                using StreamReader str = new StreamReader(File.OpenRead(path));
                 int max_try_count = 3;
                 while (!str.EndOfStream)
                 {
@@ -351,10 +351,10 @@ namespace Server
                 default:
                     return;
             }
-            // Save writes the changed setting, and Upgrade is then called on the same settings
-            // object.
+            // Save writes the changed setting, and Reload then reads the saved settings back into
+            // the same settings object.
             Settings.Default.Save();
-            Settings.Default.Upgrade();
+            Settings.Default.Reload();
         }
         public static DealerInfoType Get_dealer_info()
         {
@@ -793,14 +793,14 @@ namespace Server
                 if (File.Exists(@"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp.zip"))
                 {
                     // The old zip is removed first because CreateFromDirectory fails when the
-                    // target file already exists. Every error in this method is swallowed, so the
-                    // caller only sees the resulting zip file, if any.
+                    // target file already exists. An error in this method goes on to the caller,
+                    // which reports it instead of reading a zip that was not made.
                     File.Delete(@"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp.zip");
                 }
                 System.IO.Compression.ZipFile.CreateFromDirectory(@"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp", @"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp.zip");
             }
 
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
         #endregion
         //Gets a path to a folder and a num of days and Deletes all the files that passed the deadline
@@ -848,7 +848,7 @@ namespace Server
                             if (words_list[word] != "")
                                 data_table.Rows[row][column] = data_table.Rows[row][column] + Char.ToUpper(words_list[word][0]).ToString() + words_list[word].Substring(1) + " ";
                         }
-                        data_table.Rows[row][column] = data_table.Rows[row][column].ToString().Remove(data_table.Rows[row][column].ToString().Length - 1);
+                        data_table.Rows[row][column] = data_table.Rows[row][column].ToString().TrimEnd(' ');
                     }
                 }
             }

@@ -686,14 +686,14 @@ namespace Server
         #region Settings
 
         /// <summary>
-        /// Saves the flag to user settings so it is still there on the next start. Upgrade then
-        /// copies in values from a previous application version's settings store, if one exists.
+        /// Saves the flag to user settings so it is still there on the next start. Reload then
+        /// reads the saved settings back.
         /// </summary>
         public static void Set_Com0com_driver_install_flag(bool enable)
         {
             Properties.Settings.Default.Com0com_driver_install = enable;
             Properties.Settings.Default.Save();
-            Properties.Settings.Default.Upgrade(); //Cose i changed the app data
+            Properties.Settings.Default.Reload(); //Cose i changed the app data
         }
 
         /// <summary>
@@ -703,7 +703,7 @@ namespace Server
         {
             Properties.Settings.Default.Ble_dongle_driver_install = enable;
             Properties.Settings.Default.Save();
-            Properties.Settings.Default.Upgrade();  //Cose i changed the app data
+            Properties.Settings.Default.Reload();  //Cose i changed the app data
         }
 
         #endregion

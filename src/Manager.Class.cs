@@ -915,7 +915,7 @@ namespace Server
             // stores the language's numeric value.
             Settings.Default.Selected_language = language.GetHashCode();
             Settings.Default.Save();
-            Settings.Default.Upgrade();
+            Settings.Default.Reload();
 
             // Fetches the new translations before the event below, so listeners see the updated
             // dictionary. When offline it returns at once and the old dictionary stays.
@@ -1056,7 +1056,7 @@ namespace Server
                         jsonSerializerSetting);
 
                     Settings.Default.Save();
-                    Settings.Default.Upgrade();
+                    Settings.Default.Reload();
                    
                     #endregion
                 }

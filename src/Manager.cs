@@ -81,7 +81,7 @@ namespace Server
 		static string App_name = string.Empty;
 		public static string App_version;
 		public static DealerInfoType Dealer_info;
-		public static DeviceTypeAPI[] Devices = new DeviceTypeAPI[Enum.GetValues(typeof(DeviceType)).Cast<int>().Max()];
+		public static DeviceTypeAPI[] Devices = new DeviceTypeAPI[Enum.GetValues(typeof(DeviceType)).Cast<int>().Max() + 1];
 		public static TwoKeyDictionary<DeviceType, RobotType, List<ApiMessageCommandType>> Api_messages = new TwoKeyDictionary<DeviceType, RobotType, List<ApiMessageCommandType>>();
 		public static RobotAPI Robot_api;
 		public static RobotConfigurationInfo Robot_info = new RobotConfigurationInfo();
@@ -368,7 +368,7 @@ namespace Server
 					Kill_ble_java_script_process();
 					if (File.Exists("C:/RenbeLio/Robotools/Project/Files/Robotools Ble/synodor_ble_service.bat"))
 					{
-						Process process = new Process();
+						using Process process = new Process();
 						ProcessStartInfo startInfo = new ProcessStartInfo();
 						startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 						startInfo.FileName = @"C:/RenbeLio/Robotools/Project/Files/Robotools Ble/synodor_ble_service.bat";
@@ -391,7 +391,7 @@ namespace Server
 			Publish(new ServerSettingEvent(null,null,connection_type,null));
             Server.Properties.Settings.Default.User_connection_type = (int)connection_type;
 			Server.Properties.Settings.Default.Save();
-            Server.Properties.Settings.Default.Upgrade();
+            Server.Properties.Settings.Default.Reload();
 		}
 
 		public static ConnectionType Get_connection_type(DeviceType device_type = DeviceType.Robot)

@@ -148,6 +148,9 @@ namespace Server.Tests
                 Assert.False(Manager.Led_state(1, true));
                 Assert.False(Manager.Garden_dirct(true));
                 Assert.False(Manager.Get_ate_parameter());
+                // the last device type has its slot too, empty while no such device is added
+                Assert.Null(Manager.Devices[(int)DeviceType.Open_wheel]);
+                Manager.Release_device(DeviceType.Open_wheel, ConnectionType.Serial_port);
             }
             finally
             {

@@ -102,10 +102,33 @@ namespace Server.Tests
             {
                 Assert.NotNull(BackendFixture.Wait_for<UserMessageEvent>(e => e.Message == "Please enter a vaild robot serial and station name", 5000, since));
                 Assert.Null(BackendFixture.Wait_for<RemoteAccessEvent>(e => !e.In_progress, 0, since));
+                // refused before anything is switched: the serial link and its keep-alive stay as they were
+                Assert.Equal(ConnectionType.Serial_port, Manager.Devices[0].Connection_type);
+                Assert.IsType<ComPort>(Manager.Robot_api.Communication_device);
+                Assert.True(Manager.Robot_connector_keep_alive_enable);
             }
             finally
             {
                 Back_to_serial(serial, string.Empty);
+            }
+        }
+
+        [Fact]
+        public void Remote_access_the_relay_refuses_goes_back_to_the_serial_robot()
+        {
+            string serial = Serial_robot_ready();
+            DateTime since = DateTime.Now;
+            Manager.Remote_access(true, "NO SUCH ROBOT", STATION);
+            try
+            {
+                Assert.NotNull(BackendFixture.Wait_for<RemoteAccessEvent>(e => !e.Is_connected && !e.In_progress, 30000, since));
+                Assert.True(Wait_until(() => Manager.Robot_api.Communication_device is ComPort && Manager.Robot_api.Communication_device.Is_open() && Manager.Robot_info.Is_connected));
+                Assert.True(Manager.Robot_connector_keep_alive_enable);
+                Assert.True(Manager.Robot_reset_sleep_counter_enable);
+            }
+            finally
+            {
+                Back_to_serial(serial, STATION);
             }
         }
     }

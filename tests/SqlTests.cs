@@ -229,5 +229,17 @@ namespace Server.Tests
                 Assert.False(Manager.Work_offline);
             });
         }
+
+        [Fact]
+        public void Table_text_is_put_in_one_form_and_cells_without_words_come_out_empty()
+        {
+            var table = new DataTable();
+            for (int column = 0; column < 10; column++)
+                table.Columns.Add();
+            table.Rows.Add("", "", "", "", "", "", "", "", "MAIN_board-v.2", "");
+            table.Rows.Add("", "", "", "", "", "", "", "", "_-.", "wheel");
+            Manager.Order_datatable(ref table);
+            Assert.Equal(new object[] { "Main Board V 2", "", "", "Wheel" }, new[] { table.Rows[0][8], table.Rows[0][9], table.Rows[1][8], table.Rows[1][9] });
+        }
     }
 }
