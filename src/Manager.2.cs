@@ -386,7 +386,7 @@ namespace Server
             Server.Properties.Settings.Default.Debug_window_show_selection = debug_show_selection_window;
             Server.Properties.Settings.Default.Debug_window_show_graph = debug_show_graph_window;
             Server.Properties.Settings.Default.Save();
-            Server.Properties.Settings.Default.Upgrade();
+            Server.Properties.Settings.Default.Reload();
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace Server
             Enable_excel_file = enable;
             Server.Properties.Settings.Default.Enable_excel_file = enable;
             Server.Properties.Settings.Default.Save();
-            Server.Properties.Settings.Default.Upgrade();
+            Server.Properties.Settings.Default.Reload();
             if (enable)
                 Init_debug_excel_param();
             else
@@ -418,7 +418,7 @@ namespace Server
             Debug_auto_start_enable = enable;
             Server.Properties.Settings.Default.debug_auto_start_enable = enable;
             Server.Properties.Settings.Default.Save();
-            Server.Properties.Settings.Default.Upgrade();
+            Server.Properties.Settings.Default.Reload();
             Publish(new DebugWindowConfigurationEvent(Debug_show_params_window, Debug_show_raw_data_window, Debug_show_selection_window, Debug_show_graph_window, Enable_excel_file, Debug_auto_start_enable, Robot_sleep_mode_enable));
         }
 
@@ -433,7 +433,7 @@ namespace Server
             Robot_sleep_mode_enable = enable;
             Server.Properties.Settings.Default.Robot_sleep_mode_enable = enable;
             Server.Properties.Settings.Default.Save();
-            Server.Properties.Settings.Default.Upgrade();
+            Server.Properties.Settings.Default.Reload();
         }
 
         /// <summary>

@@ -356,7 +356,7 @@ namespace Server
         {
             Properties.Settings.Default.update_version_baud_rate = baud_rate;
             Properties.Settings.Default.Save();
-            Properties.Settings.Default.Upgrade();
+            Properties.Settings.Default.Reload();
             try
             {
                 int update_result = 0;

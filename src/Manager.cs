@@ -422,11 +422,11 @@ namespace Server
 			bool param_received = false;
 			while (!param_received && max_retries > 0)
 			{
+				Robot_api.Eeprom_params_received.Reset();
 				if (get_default)
 					Robot_api.Robot_get_eeprom_default_param(param_index);
 				else
 					Robot_api.Robot_get_eeprom_param(param_index);
-				Robot_api.Eeprom_params_received.Reset();
 				if (Robot_api.Eeprom_params_received.WaitOne(TIME_FOR_ROBOT_RESPONSE))
 				{
 					string param_name;
@@ -478,8 +478,8 @@ namespace Server
 			while ((number_of_params_received < ((cur_default_last_param_index - first_param_index + 1))) && (cur_max_retries != 0))
 			{
 				Int16 cur_last_index_to_get = (Int16)Math.Min((first_param_index + number_of_params_received + 35), cur_default_last_param_index);
-				Robot_api.Robot_get_eeprom_params(api_id, (Int16)(first_param_index + number_of_params_received), cur_last_index_to_get, get_default_params, false, SHORT_TIME_FOR_ROBOT_RESPONSE);
 				Robot_api.Eeprom_params_received.Reset();
+				Robot_api.Robot_get_eeprom_params(api_id, (Int16)(first_param_index + number_of_params_received), cur_last_index_to_get, get_default_params, false, SHORT_TIME_FOR_ROBOT_RESPONSE);
 				if (Robot_api.Eeprom_params_received.WaitOne(LONG_TIME_FOR_ROBOT_RESPONSE))
 				{
 					Int32 params_received_from_robot = (Int32)Robot_api.Response_info[api_id].api_parameters[0].parameter;
