@@ -16,9 +16,6 @@ namespace Server
         /// </summary>
         private const string CRC_AGREED_KEY = "<CRC_AGREED_KEY>";
 
-        //used at File_download function.
-        private static bool Download_complete;
-
         public static string Get_command(string request_uri_string, int? timeout = null)
         {
             WebRequest reqGET = WebRequest.Create(request_uri_string);
@@ -113,21 +110,9 @@ namespace Server
 
         public static async Task File_download(string uri, string local_path, string user_name, string password)
         {
-            Download_complete = false;
             WebClient webClient = new WebClient();
             webClient.Credentials = new NetworkCredential(user_name, password);
-            webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(Completed);
-            webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
-            webClient.DownloadFile(new Uri(uri), local_path); // waits on no completion event and no shared flag; a failed download throws
-        }
-
-        private static void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
-        {
-        }
-
-        private static void Completed(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
-        {
-            Download_complete = true;
+            webClient.DownloadFile(new Uri(uri), local_path); // ends on any thread, beside any other download; a failed download throws
         }
                    
 
