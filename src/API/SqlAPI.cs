@@ -294,12 +294,9 @@ namespace Server.API
 			query_data_table.Locale = System.Globalization.CultureInfo.InvariantCulture;
 			sql_params.Data_adapter.Fill(query_data_table);
 			var names_list = new List<object>();
-			var x = query_data_table.Rows;
-			int i = 0;
-			foreach (DataRow r in x)
+			foreach (DataRow row in query_data_table.Rows)
 			{
-				names_list.Add(x[i][0]);
-				i++;
+				names_list.Add(row[0]);
 			}
 
 			var return_Array = names_list.ConvertAll(name => name.ToString()).ToArray();
@@ -360,19 +357,15 @@ namespace Server.API
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
 			query_data_table.Locale = System.Globalization.CultureInfo.InvariantCulture;
 			sql_params.Data_adapter.Fill(query_data_table);
-			var x = query_data_table.Rows;
-			int i = 0;
-			foreach (DataRow r in x)
+			foreach (DataRow row in query_data_table.Rows)
 			{
-				names_list.Add(x[i][0]);
-				i++;
+				names_list.Add(row[0]);
 			}
 
 			sql_params.Select_command.Dispose();
 			sql_params.Data_adapter.Dispose();
 			Disconnect();
-			var return_Array = names_list.ConvertAll(name => name.ToString()).ToArray();
-			return return_Array;
+			return names_list.ConvertAll(name => name.ToString()).ToArray();
 		}
 
 		public override DataTable Get_all_column_names(string table_name)
@@ -495,13 +488,11 @@ namespace Server.API
 
 			sql_params.Data_adapter.Fill(query_data_table);
 			var return_array = new string[query_data_table.Rows.Count];
-			var x = query_data_table.Rows;
 			int i = 0;
 
-			foreach (DataRow r in x)
+			foreach (DataRow row in query_data_table.Rows)
 			{
-				var c = x[i][2];
-				return_array[i] = c.ToString();
+				return_array[i] = row[2].ToString();
 				i++;
 			}
 
@@ -541,12 +532,9 @@ namespace Server.API
 			query_data_table.Locale = System.Globalization.CultureInfo.InvariantCulture;
 			sql_params.Data_adapter.Fill(query_data_table);
 			var names_list = new List<object>();
-			var x = query_data_table.Rows;
-			int i = 0;
-			foreach (DataRow r in x)
+			foreach (DataRow row in query_data_table.Rows)
 			{
-				names_list.Add(x[i][0]);
-				i++;
+				names_list.Add(row[0]);
 			}
 
 			var return_Array = names_list.ConvertAll(name => name.ToString()).ToArray();
