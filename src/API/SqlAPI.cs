@@ -71,7 +71,7 @@ namespace Server.API
 				for (int i = 0; i < column_id_name.Count; i++)
 				{
 					where_clause = where_clause + "[" + column_id_name[i] + "] = @row_id" + i + " AND ";
-					sql_params.Update_command.Parameters.AddWithValue("@row_id" + i, (object)row_id[i] ?? string.Empty);
+					sql_params.Update_command.Parameters.AddWithValue("@row_id" + i, row_id[i] ?? string.Empty);
 				}
 				where_clause = where_clause.Remove(where_clause.Length - 4);
 			}
@@ -139,7 +139,7 @@ namespace Server.API
 			Connect();
 			sql_params.Update_command.Connection = sql_params.Connection;
 			sql_params.Update_command.CommandText = "DELETE FROM " + table_name + "  WHERE " + column_id_name + " = @row_id";
-			sql_params.Update_command.Parameters.AddWithValue("@row_id", (object)row_id ?? string.Empty);
+			sql_params.Update_command.Parameters.AddWithValue("@row_id", row_id ?? string.Empty);
 			sql_params.Data_adapter.UpdateCommand = sql_params.Update_command;
 			sql_params.Data_adapter.UpdateCommand.ExecuteNonQuery();
 			sql_params.Update_command.Dispose();
@@ -221,7 +221,7 @@ namespace Server.API
 			sql_params.Select_command.Connection = sql_params.Connection;
 			sql_params.Select_command.CommandText =
 				"SELECT " + column_requested + " FROM " + table_name + " WHERE " + column_id_name + " = @row_id";
-			sql_params.Select_command.Parameters.AddWithValue("@row_id", (object)row_id ?? string.Empty);
+			sql_params.Select_command.Parameters.AddWithValue("@row_id", row_id ?? string.Empty);
 			sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
 			all_query_data = new DataSet();
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
@@ -375,7 +375,7 @@ namespace Server.API
 			DataTable query_data_table = new DataTable();
 			sql_params.Select_command.Connection = sql_params.Connection;
 			sql_params.Select_command.CommandText = "select [column_name] from Information_schema.columns WHERE [TABLE_NAME] = @table_name";
-			sql_params.Select_command.Parameters.AddWithValue("@table_name", (object)table_name ?? string.Empty);
+			sql_params.Select_command.Parameters.AddWithValue("@table_name", table_name ?? string.Empty);
 			sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
 			sql_params.Data_adapter.Fill(all_query_data);
@@ -451,8 +451,8 @@ namespace Server.API
 			sql_params.Select_command.Connection = sql_params.Connection;
 			sql_params.Select_command.CommandText =
 				"SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @table_name AND COLUMN_NAME = @column_name";
-			sql_params.Select_command.Parameters.AddWithValue("@table_name", (object)table_name ?? string.Empty);
-			sql_params.Select_command.Parameters.AddWithValue("@column_name", (object)column_id_name ?? string.Empty);
+			sql_params.Select_command.Parameters.AddWithValue("@table_name", table_name ?? string.Empty);
+			sql_params.Select_command.Parameters.AddWithValue("@column_name", column_id_name ?? string.Empty);
 			sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
 			sql_params.Data_adapter.Fill(all_query_data);
@@ -481,7 +481,7 @@ namespace Server.API
 			                                        " and sc.column_id = sep.minor_id" +
 			                                        " and sep.name = 'MS_Description'" +
 			                                        " WHERE st.name = @table_name";
-			sql_params.Select_command.Parameters.AddWithValue("@table_name", (object)table_name ?? string.Empty);
+			sql_params.Select_command.Parameters.AddWithValue("@table_name", table_name ?? string.Empty);
 			sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
 			query_data_table.Locale = System.Globalization.CultureInfo.InvariantCulture;
@@ -523,7 +523,7 @@ namespace Server.API
 			sql_params.Data_adapter = new SqlDataAdapter();
 			sql_params.Select_command.Connection = sql_params.Connection;
 			sql_params.Select_command.CommandText = "SELECT * FROM sys.databases WHERE name LIKE @prefix + '%'";
-			sql_params.Select_command.Parameters.AddWithValue("@prefix", (object)prefix ?? string.Empty);
+			sql_params.Select_command.Parameters.AddWithValue("@prefix", prefix ?? string.Empty);
 			sql_params.Data_adapter.SelectCommand = sql_params.Select_command;
 			DataSet all_query_data = new DataSet();
 			((System.ComponentModel.ISupportInitialize)(all_query_data)).BeginInit();
