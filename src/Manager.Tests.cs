@@ -45,9 +45,9 @@ namespace Server
             List<byte> api_message = new List<byte>();
 
             //add message to the header
-            api_message.Add(170);
+            api_message.Add(GlobalVariables.PACKET_START);
             api_message.Add(0);
-            api_message.Add((byte)30);
+            api_message.Add(30);
             api_message.Add((byte)api_message_id);
             api_message.Add(0);
             api_message.Add(0);
