@@ -34,9 +34,7 @@ namespace Server
 
         public static bool  Factory_defualt(GlobalVariables.TestDeviceType device, int factory_default, bool wait_for_ack = false, int max_waiting_time = 500)
         {
-            RobotAPI.FactoryDefaultType defaultRequested;
-            defaultRequested = (RobotAPI.FactoryDefaultType)factory_default;
-            return Robot_api.Factory_default_performe(defaultRequested, wait_for_ack, max_waiting_time);
+            return Robot_api.Factory_default_performe((RobotAPI.FactoryDefaultType)factory_default, wait_for_ack, max_waiting_time);
         }
 
         public static bool Device_send_api_message(GlobalVariables.TestDeviceType device, int api_message_id, List<byte> parameters, bool wait_for_ack = false, int max_waiting_time = 500)
