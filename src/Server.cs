@@ -92,7 +92,7 @@ namespace Server
                         #region get_settings
                         case GlobalVariables.BackgroundThreadState.Get_settings:
                             int eeprom_param_value;
-                            Get_robot_settings(200, LONG_TIME_FOR_ROBOT_RESPONSE);
+                            Get_robot_settings(TIME_FOR_ROBOT_RESPONSE, LONG_TIME_FOR_ROBOT_RESPONSE);
                             eeprom_param_value = (int)Get_debug_bitmap();
                             Publish(new EepromParameterResponseEvent((short)Get_index_of_enum_value("EepromParameterId", "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP"), eeprom_param_value, "API_EEPROM_PARAM_ID_DEBUG_MISC_BITMAP"));
                             break;
