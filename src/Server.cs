@@ -156,7 +156,7 @@ namespace Server
                             break;
                         #endregion
 
-                        #region download_local_db_new
+                        #region download_local_db
                         case GlobalVariables.BackgroundThreadState.Download_loacl_db:
 
                             Close_app_auto_reset_event.Reset();
