@@ -36,7 +36,7 @@ namespace Server
             }
 
             using (sr) // closing the response stream frees the connection for the next request
-                return sr.ReadToEnd().ToString();
+                return sr.ReadToEnd();
         }
 
 
@@ -57,11 +57,11 @@ namespace Server
         public static void CRC_calculation(ref string str, string crc_code = "<CRC_AGREED_KEY>")
         {
 
-            MD5CryptoServiceProvider x = new MD5CryptoServiceProvider();
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
             byte[] bs = Encoding.ASCII.GetBytes(str + crc_code);
             string sCode = "&Code=";
-            bs = x.ComputeHash(bs);
+            bs = md5.ComputeHash(bs);
 
             foreach (byte b  in bs)
             {
@@ -96,7 +96,7 @@ namespace Server
                 req.Credentials = new NetworkCredential("files_user", "<FTP_PASSWORD>");
                 req.Method = "HEAD";
                 long len;
-                using (System.Net.WebResponse resp = req.GetResponse())
+                using (WebResponse resp = req.GetResponse())
                 {
                     len = resp.ContentLength;
                 }
