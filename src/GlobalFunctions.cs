@@ -117,11 +117,11 @@ namespace Server
 
         public static string Convert_robot_temperature_to_string(long temperature)
         {
-            bool farenThaiType = false;
+            bool use_fahrenheit = false;
             string strTemperature;
             string strSymbol;
 
-            if (farenThaiType)
+            if (use_fahrenheit)
             {
                 strTemperature = Convert_celsius_to_fahrenheit(temperature).ToString();
                 if (strTemperature.IndexOf(".") > 0)
@@ -219,16 +219,16 @@ namespace Server
         {
             try
             {
-                RobotModel _robot_model_parse = null;
+                RobotModel robot_model = null;
 
                 if (robot_type == null)
                     robot_type = Manager.Robot_info.Robot_type;
 
                 if(GlobalVariables.Robot_models_table!= null)
-                        _robot_model_parse = GlobalVariables.Robot_models_table.FindLast(x => x.robot_type == (int)robot_type && x.model_id == software_version);
+                        robot_model = GlobalVariables.Robot_models_table.FindLast(x => x.robot_type == (int)robot_type && x.model_id == software_version);
 
-                if(_robot_model_parse != null)
-                    return _robot_model_parse.model_name;
+                if(robot_model != null)
+                    return robot_model.model_name;
 
                 return "N/A";
             }
@@ -327,14 +327,14 @@ namespace Server
 
         public static string Convert_robot_distance_to_string(long distance)
         {
-            bool farenThaiType = false;
+            bool use_inches = false;
             if (distance == -1)
                 return "-1";
 
             string strDistance;
             string strSymbol;
 
-            if (farenThaiType)
+            if (use_inches)
             {
                 strDistance = Convert_centimeter_to_inch(distance).ToString();
                 if (strDistance.IndexOf(".") > 0)
@@ -609,45 +609,45 @@ namespace Server
 
         public static long Get_eeprom_param_value_by_string(List<APIEepromParameterType> eeprom_params, string parameter_name, bool return_default_value = false)
         {
-            APIEepromParameterType temp = eeprom_params.Find(x => x.Parameter_name == parameter_name);
+            APIEepromParameterType parameter = eeprom_params.Find(x => x.Parameter_name == parameter_name);
 
-            if (temp == null)
+            if (parameter == null)
             {
                 return -1;
             }
             else if (return_default_value)
             {
-                return temp.Parameter_default_value;
+                return parameter.Parameter_default_value;
             }
-            return temp.Parameter_value;
+            return parameter.Parameter_value;
         }
 
         public static long Get_eeprom_value_by_id(int parameter_id, List<APIEepromParameterType> eeprom_params, bool return_default_value = false)
         {
-            APIEepromParameterType temp = eeprom_params.Find(x => x.Parameter_id == parameter_id);
+            APIEepromParameterType parameter = eeprom_params.Find(x => x.Parameter_id == parameter_id);
 
-            if (temp == null)
+            if (parameter == null)
             {
                 return -1;
             }
             else if (return_default_value)
             {
-                return temp.Parameter_default_value;
+                return parameter.Parameter_default_value;
             }
-            return temp.Parameter_value;
+            return parameter.Parameter_value;
         }
 
         public static bool Set_eeprom_param_value_by_id(int parameter_id, long parameter_new_value, List<APIEepromParameterType> eeprom_params)
         {
-            APIEepromParameterType temp = eeprom_params.Find(x => x.Parameter_id == parameter_id);
+            APIEepromParameterType parameter = eeprom_params.Find(x => x.Parameter_id == parameter_id);
 
-            if (temp == null)
+            if (parameter == null)
             {
                 return false;
             }
             else
             {
-                temp.Parameter_value = parameter_new_value;
+                parameter.Parameter_value = parameter_new_value;
                 return true;
             }
         }
