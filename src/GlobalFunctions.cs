@@ -533,7 +533,7 @@ namespace Server
             }
             else
             {
-                int value = -~(int)Convert.ToUInt32(value_unsigned_long);
+                int value = -~(int)value_unsigned_long;
                 value -= 1;
                 return value;
             }
@@ -576,7 +576,7 @@ namespace Server
             }
             else
             {
-                short value = (short)(-~Convert.ToUInt16(value_unsigned_short));
+                short value = (short)(-~value_unsigned_short);
                 value -= 1;
                 return value;
             }
@@ -590,7 +590,7 @@ namespace Server
             }
             else
             {
-                long value = -~Convert.ToByte(value_unsigned_byte);
+                long value = -~value_unsigned_byte;
                 value -= 1;
                 return (sbyte)value;
             }
@@ -687,9 +687,7 @@ namespace Server
 
         public static string Convert_time_minutes_robot_to_pc(long time_minutes)
         {
-            TimeSpan temp1 = new TimeSpan(0, (int)time_minutes, 0);
-
-            return temp1.ToString(@"hh\:mm");
+            return new TimeSpan(0, (int)time_minutes, 0).ToString(@"hh\:mm");
         }
 
         public static string Convert_date_robot_to_pc(long date_day_count)
