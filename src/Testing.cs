@@ -83,8 +83,7 @@ namespace Server
             Current_test.Test_state = GlobalVariables.TestState.InProgress;
             First_diagnostic_test = Current_test;
             
-            Task<TestState> task = Task.Run(() => Start_test());
-            return await task;
+            return await Task.Run(() => Start_test());
 
 
 
@@ -221,7 +220,7 @@ namespace Server
                                         }
                                         await Check_for_internal_command(command);
                                         Int32 parameter_id = GlobalFunctions.Convert_byte_array_to_ushort_value(parameters.ToArray(), 0);
-                                        UInt32 parameter_value = (UInt32)GlobalFunctions.Convert_byte_array_to_ushort_value(parameters.ToArray(), 2);
+                                        UInt32 parameter_value = GlobalFunctions.Convert_byte_array_to_ushort_value(parameters.ToArray(), 2);
                                         Get_response = Manager.Eeprom_param_set(command.Device_type, parameter_id, parameter_value);
                                         break;
                                     case ("Eeprom_param_get"):
@@ -283,8 +282,7 @@ namespace Server
                                 }
                                 break;
                             case CommandFunctions.Save_configuration_parameter:
-                                long parameter_value_1 = Get_configuration_param_value(command);
-                                Configuration_parameters[command.Parameters] = parameter_value_1;
+                                Configuration_parameters[command.Parameters] = Get_configuration_param_value(command);
                                 Get_response = true;
                                 break;
 
@@ -885,7 +883,7 @@ break;
                 else
                 {
                     if (bit_errors != 0) Bit_errors_messages.Add("error number: " + bit_errors.ToString());
-                    Bit_test_pass = (bit_errors == 0) ? true : false;
+                    Bit_test_pass = bit_errors == 0;
                 }
             if (pass != null )  Bit_test_pass = (bool) pass;
 
