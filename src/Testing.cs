@@ -146,7 +146,7 @@ namespace Server
                                 Get_response = true;
                                 Is_sub_test = true;
                                 await Check_for_internal_command(command);
-                                TestType local_test = Current_test;
+                                TestType parent_test = Current_test;
                                 TestType sub_test =       Tests_type_table.Find(Test => Test.Test_id == command.Internal_test_id);
                                 Current_test = sub_test;
                                 Current_test.Current_command = Find_first_command(1);
@@ -154,7 +154,7 @@ namespace Server
                                 TestState state = await Start_test();
                                 command.Internal_test_result = state;
                                 Is_sub_test = false;
-                                Current_test = local_test;
+                                Current_test = parent_test;
                                 
 
                                 break;
@@ -593,17 +593,16 @@ break;
                         }
                         else
                         {
-                            List<DBComplexStringParse> Range = new List<DBComplexStringParse>();
-                            Range = GlobalFunctions.Convert_db_complex_string_to_list(command.Fail_next_command);
+                            List<DBComplexStringParse> ranges = GlobalFunctions.Convert_db_complex_string_to_list(command.Fail_next_command);
                             bool test_end = true;
 
-                            foreach (DBComplexStringParse i in Range)
+                            foreach (DBComplexStringParse range in ranges)
                             {
-                                foreach (int errorId in i.range1)
+                                foreach (int errorId in range.range1)
                                 {
                                     if (Bit_test_errors_bit.Contains(errorId))
                                     {
-                                        next_command_id = i.range2[i.range1.FindIndex(a => a == errorId)];
+                                        next_command_id = range.range2[range.range1.FindIndex(a => a == errorId)];
 
                                         Current_test.Current_command = Current_test.Test_commands.Find(next_command => next_command.Command_id == next_command_id && next_command.Loop_id == Loop_index);
                                         test_end = false;
@@ -674,9 +673,9 @@ break;
         {
             if (command.Internal_command_id != 0) 
             {
-                var command1 = Current_test.Test_commands.Find(internal_command => internal_command.Command_id == command.Internal_command_id);
-                await Task.Delay(command1.Delay);
-                await Test_command_performe(command1);
+                var internal_command = Current_test.Test_commands.Find(test_command => test_command.Command_id == command.Internal_command_id);
+                await Task.Delay(internal_command.Delay);
+                await Test_command_performe(internal_command);
             }
         }
 
