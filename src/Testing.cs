@@ -849,8 +849,8 @@ break;
                     }
                     else if (bit_errors != 0)
                     {
-                        long b = 1;
-                        int n = 32;
+                        long mask = 1;
+                        int bit_count = 32;
                         Dictionary<int, string> errors_messages_temp = new Dictionary<int, string>();
 
                         foreach (var err in Bit_error_messages_table)
@@ -860,9 +860,9 @@ break;
                                 errors_messages_temp.Add(err.error_bit_number, err.message);
                             }
                         }
-                        for (int i = 0; i < n; ++i)
+                        for (int i = 0; i < bit_count; ++i)
                         {
-                            if ((bit_errors & b) != 0)
+                            if ((bit_errors & mask) != 0)
                             {
                                 if (errors_messages_temp.ContainsKey(i))
                                 {
@@ -870,7 +870,7 @@ break;
                                     Bit_test_errors_bit.Add(i);
                                 }
                             }
-                            b <<= 1;
+                            mask <<= 1;
                         }
                         if (Bit_errors_messages.Count() == 0) Bit_errors_messages.Add("error number: " + bit_errors.ToString());
                     }
@@ -907,10 +907,10 @@ break;
 
         {
             if (Bit_error_messages_table == null) return new List<int>();
-            long b = 1;
-            int n = 32;
+            long mask = 1;
+            int bit_count = 32;
             Dictionary<int, string> errors_messages_all = new Dictionary<int, string>();
-            List<int> errors_messages_to_return = new List<int>();
+            List<int> error_bits = new List<int>();
 
             foreach (var err in Bit_error_messages_table)
             {
@@ -919,18 +919,18 @@ break;
                     errors_messages_all.Add(err.error_bit_number, err.message);
                 }
             }
-            for (int i = 0; i < n; ++i)
+            for (int i = 0; i < bit_count; ++i)
             {
-                if ((error_number & b) != 0)
+                if ((error_number & mask) != 0)
                 {
                     if (errors_messages_all.ContainsKey(i))
                     {
-                        errors_messages_to_return.Add(i);
+                        error_bits.Add(i);
                     }
                 }
-                b <<= 1;
+                mask <<= 1;
             }
-            return errors_messages_to_return;
+            return error_bits;
         }
     }
 
