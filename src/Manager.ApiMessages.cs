@@ -85,28 +85,28 @@ namespace Server
 
         public static string Get_api_name_of_device(DeviceType device_type, RobotType robot_type)
         {
-            switch ((int)device_type)
+            switch (device_type)
             {
-                case (int)DeviceType.Robot:
-                    switch ((int)robot_type)
+                case DeviceType.Robot:
+                    switch (robot_type)
                     {
-                        case (int)RobotType.RS_robot:
+                        case RobotType.RS_robot:
                             return "Server.RsAPI";
-                        case (int)RobotType.RC_robot:
+                        case RobotType.RC_robot:
                             return "Server.RcAPI";
-                        case (int)RobotType.RX_robot:
+                        case RobotType.RX_robot:
                             return "Server.RxAPI";
-                        case (int)RobotType.RK_robot:
+                        case RobotType.RK_robot:
                             return "Server.RkAPI";
                         default:
                             return "";
 
                     }
-                case (int)DeviceType.Mulitimeter:
+                case DeviceType.Mulitimeter:
                     return "Server.MultimeterAPI";
-                case (int)DeviceType.Ate:
+                case DeviceType.Ate:
                     return "Server.AteAPI";
-                case (int)DeviceType.Docking_station:
+                case DeviceType.Docking_station:
                     return "Server.DockingStationAPI";
                 default:
                     return "";
@@ -377,10 +377,10 @@ namespace Server
                 update_version_data[6] = Robot_info.Cpu_memory_size.GetHashCode().ToString();
                 update_version_data[7] = "1";
                 Add_line_to_log_file("Start Burning Process", "Robot Type - " + robot_type.ToString() + ", Burning Path - " + path + ", Com - " + com_port + ", baud_rate - " + baud_rate);
-                switch ((int)robot_type)
+                switch (robot_type)
                 {
-                    case (int)RobotType.RS_robot:
-                    case (int)RobotType.RK_robot:
+                    case RobotType.RS_robot:
+                    case RobotType.RK_robot:
                         try
                         {
                             FormMain software_programer = new FormMain(update_version_data);
@@ -421,7 +421,7 @@ namespace Server
                     }
                         break;
 
-                    case (int)RobotType.RX_robot:
+                    case RobotType.RX_robot:
                         STM_Software_Programmer.FormMain stm_software_programmer = new STM_Software_Programmer.FormMain(null);
                         try
                         {
