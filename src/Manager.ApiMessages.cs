@@ -52,29 +52,29 @@ namespace Server
             else
             {
                 Type type = Type.GetType(Robot_api.GetType().ToString() + "+" + enum_type);
-                List<string> myList = new List<string>();
+                List<string> enum_names = new List<string>();
                 foreach (object e in Enum.GetValues(type))
                 {
-                    myList.Add(e.ToString());
+                    enum_names.Add(e.ToString());
                 }
-                return myList;
+                return enum_names;
             }
         }
 
         public static Dictionary<int, string> Get_enum_as_dictionary(DeviceType device_type, RobotType robot_type, string enum_name)
         {
-            Dictionary<int, string> d = new Dictionary<int, string>();
+            Dictionary<int, string> enum_values = new Dictionary<int, string>();
             string api_name = Get_api_name_of_device(device_type, robot_type);
             if (api_name == string.Empty)
-                return d;
+                return enum_values;
             Type type = Type.GetType(api_name + "+" + enum_name);
             if (type == null)
-                return d;
+                return enum_values;
             foreach (object e in Enum.GetValues(type))
             {
-                d.Add(e.GetHashCode(), e.ToString());
+                enum_values.Add(e.GetHashCode(), e.ToString());
             }
-            return d;
+            return enum_values;
         }
 
         public static int Get_max_value_of_enum(string type)
@@ -494,14 +494,14 @@ namespace Server
 
         private static void Sql_server_get_tables(DatabaseAPI db_handler)
         {
-            DataTable temp_table;
+            DataTable table_data;
             foreach (DbTablesType db_table in Db_tables)
             {
-                temp_table = new DataTable();
+                table_data = new DataTable();
                 db_handler.Database_initial_catalog = db_table.Db_name;
-                temp_table = db_handler.Get_table(db_table.Table_name, db_table.Column_name_for_sorting);
-                db_table.Save_table_function(temp_table);
-                Remote_sql_server_tables_to_backup.Add(new LocalDatabaseBackupType(db_table.Db_name, db_table.Table_name, temp_table, db_handler.Get_last_updated_date_time(db_table.Table_name)));
+                table_data = db_handler.Get_table(db_table.Table_name, db_table.Column_name_for_sorting);
+                db_table.Save_table_function(table_data);
+                Remote_sql_server_tables_to_backup.Add(new LocalDatabaseBackupType(db_table.Db_name, db_table.Table_name, table_data, db_handler.Get_last_updated_date_time(db_table.Table_name)));
             }
         }
 
@@ -557,8 +557,7 @@ namespace Server
                     {
                         if (data_row["Output Param " + i + " Name"] != DBNull.Value)
                         {
-                            string str = data_row["Output Param " + i + " Name"].ToString();
-                            bit_output.output_param_names.Add(str);
+                            bit_output.output_param_names.Add(data_row["Output Param " + i + " Name"].ToString());
                         }
                         else
                         {
