@@ -504,20 +504,20 @@ namespace Server
         }
         public static byte[] Robot_api_message(string api_message_name, List<uint> parameters = null, int parameter_id = 0, byte bitmap = 0, bool wait_for_ack = false, int max_waiting_time = SHORT_TIME_FOR_ROBOT_RESPONSE)
         {
-            List<byte> temp_api_parameters = new List<byte>();
+            List<byte> parameter_bytes = new List<byte>();
             int api_message_id = Get_index_of_enum_value("ApiMessageId", api_message_name);
             foreach (uint param in parameters ?? new List<uint>())
             {
                 if (api_message_name == "Eeprom_param_set")
                 {
-                    temp_api_parameters.AddRange(GlobalFunctions.Convert_long_value_to_byte_array(param).ToList());
+                    parameter_bytes.AddRange(GlobalFunctions.Convert_long_value_to_byte_array(param).ToList());
                 }
                 else
                 {
-                    temp_api_parameters.Add((byte)param);
+                    parameter_bytes.Add((byte)param);
                 }
             }
-            return Robot_api.Robot_send_api_message(api_message_id, temp_api_parameters, parameter_id, bitmap, wait_for_ack, max_waiting_time);
+            return Robot_api.Robot_send_api_message(api_message_id, parameter_bytes, parameter_id, bitmap, wait_for_ack, max_waiting_time);
         }
 
         public static void Robot_check_calibration_state()
