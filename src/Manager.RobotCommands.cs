@@ -75,8 +75,8 @@ namespace Server
                         }
                         else if (!log_data[debug_index + 1].Contains("T"))
                         {
-                            string[] data2 = log_data[debug_index - 1].Split('*');
-                            log_data[debug_index] = log_data[debug_index] + " T*" + data2[1];
+                            string[] previous_row_parts = log_data[debug_index - 1].Split('*');
+                            log_data[debug_index] = log_data[debug_index] + " T*" + previous_row_parts[1];
                         }
                         else if (log_data[debug_index + 1].StartsWith("T"))
                         {
@@ -639,8 +639,7 @@ namespace Server
         {
             List<GlobalVariables.DBComplexStringParse> api_message_params = new List<GlobalVariables.DBComplexStringParse>();
             GlobalVariables.DBComplexStringParse testing_param;
-            int range1_index = 0
-                ;
+            int range1_index = 0;
             foreach (GlobalVariables.ApiMessageParameterType api_param in Selected_api_message.Parameters)
             {
                 testing_param = new GlobalVariables.DBComplexStringParse();
