@@ -488,10 +488,10 @@ namespace Server
                 var debug_parameters = new List<DebugFileParamType>();
                 var sd_card_date = new DateTime();
 
-                var debug_names = from robot in Debug_info_Table
-                                  where robot.Robot_type == robot_type
-                                  select robot.Debug_string;
-                var i_debug_names = debug_names.ToList();
+                var debug_names = from debug_type in Debug_info_Table
+                                  where debug_type.Robot_type == robot_type
+                                  select debug_type.Debug_string;
+                var known_debug_names = debug_names.ToList();
 
                 string pattern = "^\\s+$[\r\n]*";
                 var text = File.ReadAllText(file_path);
@@ -508,7 +508,7 @@ namespace Server
                 Fix_sd_card_debug(ref fixed_debugs, ref debug_lines, ref sd_card_date, ref unfixed_debugs);
 
                 var standard_debugs = debug_lines.Where(debug => debug.StartsWith("100 ")).ToList();
-                var probably_false_standard_debugs = debug_lines.Except(standard_debugs).ToList().Where(debug => debug != string.Empty && !i_debug_names.Any(header => debug != string.Empty && header == (debug.Contains(" T*") ? debug.Remove(debug.IndexOf(" T*")) : debug))).ToList();
+                var probably_false_standard_debugs = debug_lines.Except(standard_debugs).ToList().Where(debug => debug != string.Empty && !known_debug_names.Any(header => debug != string.Empty && header == (debug.Contains(" T*") ? debug.Remove(debug.IndexOf(" T*")) : debug))).ToList();
                 var freestyle_timestamps = probably_false_standard_debugs.Select(freestyle => DateTime.ParseExact(freestyle.Split(new string[] { " T*" }, StringSplitOptions.None)[1], "HH:mm:ss:ff", null, System.Globalization.DateTimeStyles.None)).ToList();
 
                 if (sd_card_date != new DateTime()) //when SD card file, there is no date so this is for negative check to update timestamp
