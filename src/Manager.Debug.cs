@@ -533,11 +533,11 @@ namespace Server
                 }
 
                 var description_codes =
-                                  from freestyle_ts in probably_false_standard_debugs
-                                  let description_code = freestyle_ts.Split(new string[] { " T*" }, StringSplitOptions.None)[0]
-                                  select ((description_code.Contains("auto oper stop:") && Stop_reasons != null && Stop_reasons.Find(stop => (stop.Robot_type == robot_type && stop.Stop_reason_id == int.Parse(description_code.Substring(15).Replace(" ", "").ToString()))) != null) ? ("auto oper stop: " + Stop_reasons.Find(stop => (stop.Robot_type == robot_type && stop.Stop_reason_id == int.Parse(description_code.Substring(15).Replace(" ", "").ToString()))).User_message) : description_code);
+                                  from freestyle_line in probably_false_standard_debugs
+                                  let description_code = freestyle_line.Split(new string[] { " T*" }, StringSplitOptions.None)[0]
+                                  select ((description_code.Contains("auto oper stop:") && Stop_reasons != null && Stop_reasons.Find(stop => (stop.Robot_type == robot_type && stop.Stop_reason_id == int.Parse(description_code.Substring(15).Replace(" ", "")))) != null) ? ("auto oper stop: " + Stop_reasons.Find(stop => (stop.Robot_type == robot_type && stop.Stop_reason_id == int.Parse(description_code.Substring(15).Replace(" ", "")))).User_message) : description_code);
 
-                var freestyle_debug_data = EnumerableEx.ZipAll(freestyle_timestamps, description_codes, (a, b) => new DateTimeStringPair(a, b)).ToList();
+                var freestyle_debug_data = EnumerableEx.ZipAll(freestyle_timestamps, description_codes, (timestamp, description) => new DateTimeStringPair(timestamp, description)).ToList();
 
                 if (time_span != null)
                     if (sd_card_date != new DateTime())
