@@ -1,5 +1,5 @@
 -- SW_DATA_GENERAL
--- Reason tables (Get_*_table, Manager.9.cs) and the robots' work history (Server.Data_History).
+-- Reason tables (Get_*_table, Manager.ExternalSystems.cs) and the robots' work history (Server.Data_History).
 CREATE DATABASE [SW_DATA_GENERAL];
 GO
 USE [SW_DATA_GENERAL];

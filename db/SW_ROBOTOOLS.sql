@@ -1,5 +1,5 @@
 -- SW_ROBOTOOLS
--- Reference tables of Robotools, the translations and the BIT results (Manager.6.cs Set_project_type, Manager.9.cs, Manager.Class.cs).
+-- Reference tables of Robotools, the translations and the BIT results (Manager.Settings.cs Set_project_type, Manager.ExternalSystems.cs, Manager.TableLoaders.cs).
 CREATE DATABASE [SW_ROBOTOOLS];
 GO
 USE [SW_ROBOTOOLS];

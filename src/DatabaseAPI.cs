@@ -52,7 +52,7 @@ namespace Server
         public abstract void Remove(string table_name, string column_id_name, string row_id);
 
         /// <summary>
-        /// Inserts one row. The parameter names are the ones the callers name (Manager.9.cs); SqlAPI's override
+        /// Inserts one row. The parameter names are the ones the callers name (Manager.ExternalSystems.cs); SqlAPI's override
         /// calls them convert_empty_to_null, avoid_duplicates and Keys_columns_ids: show_exception turns empty
         /// values into NULL, add_valid inserts only when no row has the same values in the id_indexes columns.
         /// </summary>
