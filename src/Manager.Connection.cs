@@ -173,7 +173,7 @@ namespace Server
                         Robot_api.Robot_get_user_messages();
                     }
                 }
-                if (!Network_connection && Work_offline && Renew_network_communication_stopwatch.ElapsedMilliseconds >= 30000)  // try to reconnect net work server after not connected for some time
+                if (!Network_connection && Work_offline && Renew_network_communication_stopwatch.ElapsedMilliseconds >= RENEW_COMMUNICATION_TIME_INTERVAL)  // try to reconnect net work server after not connected for some time
                 {
                     Renew_network_communication_stopwatch.Restart();
                     Renew_communication_retry = 0;
@@ -209,7 +209,7 @@ namespace Server
                     }
                     break;
                 case BackgroundThreadState.Renew_network_connection:
-                    if (!Network_connection && Renew_communication_retry < 3)
+                    if (!Network_connection && Renew_communication_retry < RENEW_COMMUNICATION_RETRY_MAX)
                     {
                         if (Background_thread_state == requsted_state) Backgrownd_thread_state_max_retry--;
                         else Backgrownd_thread_state_max_retry = 10;
@@ -355,7 +355,7 @@ namespace Server
             bool robot_lost_connection_sucess = true;
             int extra_time = 150;
             if (Robot_api.Get_robot_connection_type() == ConnectionType.Http_client) extra_time = 300;
-            while (robot_lost_connection < 7 & robot_lost_connection_sucess)
+            while (robot_lost_connection < MAX_LOST_CONNECTION_TO_ROBOT & robot_lost_connection_sucess)
             {
                 robot_lost_connection++;
                 Add_line_to_log_file("Robot Lost Connection", "index - " + robot_lost_connection + ", check connection time -" + Robot_Check_connection_time);
@@ -439,7 +439,7 @@ namespace Server
                     robot_change = true;
                 }
 
-                if (!Robot_connection_enable || !(Robot_Check_connection_time == 2000)) Robot_check_connection(true);
+                if (!Robot_connection_enable || !(Robot_Check_connection_time == ROBOT_CHECK_CONNECTION_ROBOT_CONNECTED_DEFAULT_TIME)) Robot_check_connection(true);
 
                 Robot_info.Robot_type = robot_type; // set current robot type
                 Robot_info.Is_connected = true; // connected robot
@@ -504,7 +504,7 @@ namespace Server
             string message = "";
             string to_send = string.Empty;
             Database_api = new SqlAPI();
-            if (Check_ftp_connection_timeout <= 5) Check_ftp_connection_timeout++;
+            if (Check_ftp_connection_timeout <= MAX_FTP_CONNECTION_TIMEOUT) Check_ftp_connection_timeout++;
             try // check server and robot connection
             {
                 if (Http_server_dns_list != null && Http_server_dns_list.Count > 0)
