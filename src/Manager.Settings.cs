@@ -438,8 +438,8 @@ namespace Server
                 Robot_reset_sleep_counter(false);
                 if (Robot_api.Communication_device.Is_open())
                     Robot_api.Communication_device.Close("Remote_access");
-                Devices[0].Connection_type = ConnectionType.Http_client;
-                Robot_api.Set_Connection_Type(Devices[0].Connection_type);
+                Devices[(int)DeviceType.Robot].Connection_type = ConnectionType.Http_client;
+                Robot_api.Set_Connection_Type(Devices[(int)DeviceType.Robot].Connection_type);
                 await Task.Delay(LONG_TIME_FOR_ROBOT_RESPONSE);
                 int session_id = Server.Properties.Settings.Default.Remote_access_session_id;
                 Add_line_to_log_file("Remote Access", "Robot Serial: " + robot_serial + ", station: " + station_name + ", session ID: " + session_id + ", server type: " + ((HttpClientDevice)Robot_api.Communication_device).Get_http_server_type().ToString());
@@ -456,8 +456,8 @@ namespace Server
                 }
                 else
                 {
-                    Devices[0].Connection_type = ConnectionType.Serial_port;
-                    Robot_api.Set_Connection_Type(Devices[0].Connection_type);
+                    Devices[(int)DeviceType.Robot].Connection_type = ConnectionType.Serial_port;
+                    Robot_api.Set_Connection_Type(Devices[(int)DeviceType.Robot].Connection_type);
                     Robot_enable_keep_alive(true);
                     Robot_reset_sleep_counter(true);
                     Publish(new RemoteAccessEvent(false, station_name, Server.Properties.Settings.Default.Remote_access_session_id, robot_serial));
@@ -467,8 +467,8 @@ namespace Server
             else
             {
                 Robot_api.Communication_device.Close("Remote_access"); 
-                Devices[0].Connection_type = ConnectionType.Serial_port;
-                Robot_api.Set_Connection_Type(Devices[0].Connection_type);
+                Devices[(int)DeviceType.Robot].Connection_type = ConnectionType.Serial_port;
+                Robot_api.Set_Connection_Type(Devices[(int)DeviceType.Robot].Connection_type);
                 Robot_enable_keep_alive(true);
                 Robot_reset_sleep_counter(true);
                 Set_robot_type(RobotType.None);

@@ -483,7 +483,7 @@ namespace Server
 				if (Robot_api.Eeprom_params_received.WaitOne(LONG_TIME_FOR_ROBOT_RESPONSE))
 				{
 					Int32 params_received_from_robot = (Int32)Robot_api.Response_info[api_id].api_parameters[0].parameter;
-					if (Devices[0].Connection_type == ConnectionType.Http_client)
+					if (Devices[(int)DeviceType.Robot].Connection_type == ConnectionType.Http_client)
 					{
 						var cur_params_string = get_default_params ? "Get EEprom Default Param: " : "Get EEprom Param: ";
                         Publish(new RemoteAccessEvent(Robot_api.Communication_device.Is_open(), "", 0, "", true, cur_params_string + cur_last_index_to_get + "\\" + cur_default_last_param_index, cur_default_last_param_index, cur_last_index_to_get));
@@ -619,7 +619,7 @@ namespace Server
 					Robot_api.Robot_get_eeprom_string(string_index, false, SHORT_TIME_FOR_ROBOT_RESPONSE);
 					max_retries--;
 				}
-				if (Devices[0].Connection_type == ConnectionType.Http_client)
+				if (Devices[(int)DeviceType.Robot].Connection_type == ConnectionType.Http_client)
                 {
                     Publish(new RemoteAccessEvent(Robot_api.Communication_device.Is_open(), "", 0, "", true, "Recive EEprom Strings: " + string_index + "/" + last_string_index, last_string_index, string_index));
 				}
