@@ -228,7 +228,7 @@ namespace Server
                     if (Remote_files_server_connection && Remote_server_files_to_download.Count() > 0)
                     {
                         if (Background_thread_state == requsted_state) Backgrownd_thread_state_max_retry--;
-                        else Backgrownd_thread_state_max_retry = LONG_TIME_FOR_ROBOT_RESPONSE;
+                        else Backgrownd_thread_state_max_retry = 1000;
                         return true;
                     }
                     Publish(new ServerPropertiesEvent(Tests_type_table, Software_version_table, "", Network_connection, Work_offline, false, null));

@@ -349,7 +349,7 @@ namespace Server
             catch (ConfigurationErrorsException ex)
             {
                 File.Delete(ex.Filename);
-                Thread.Sleep(ROBOT_CHECK_CONNECTION_ROBOT_DISCONNECTED_DEFAULT_TIME);
+                Thread.Sleep(100);
                 Server.Properties.Settings.Default.Reset();
             }
         }
