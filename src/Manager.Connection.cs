@@ -101,11 +101,11 @@ namespace Server
 
                             case ConnectionType.Ble:
 
-                                if (!(Robot_api.Communication_device is BLE bLE)) break;
+                                if (!(Robot_api.Communication_device is BLE ble)) break;
                                 //get the device to search robot
                                 if (Ble_selected_device == string.Empty)
                                 {
-                                    Publish(new ServerSettingEvent(null, null, null, bLE.Scan()));
+                                    Publish(new ServerSettingEvent(null, null, null, ble.Scan()));
                                 }
                                 else //try to find robot type 
                                 {
@@ -632,9 +632,9 @@ namespace Server
                 {
                     if (Search_robot_com_ports.Contains(Server.Properties.Settings.Default.Last_used_com_ports[i - 1]))
                     {
-                        string temp = Search_robot_com_ports[Search_robot_com_ports.IndexOf(Server.Properties.Settings.Default.Last_used_com_ports[i - 1])];
+                        string last_used_port = Search_robot_com_ports[Search_robot_com_ports.IndexOf(Server.Properties.Settings.Default.Last_used_com_ports[i - 1])];
                         Search_robot_com_ports.Remove(Search_robot_com_ports[Search_robot_com_ports.IndexOf(Server.Properties.Settings.Default.Last_used_com_ports[i - 1])]);
-                        Search_robot_com_ports.Insert(0, temp);
+                        Search_robot_com_ports.Insert(0, last_used_port);
                     }
                 }
         }
