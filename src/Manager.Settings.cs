@@ -481,16 +481,16 @@ namespace Server
         }
         public static bool Check_robot_validation(List<int> configurations = null, int? software_version = null, int? software_test_version = null, int? api_version = null)
         {
-            var flag = false;
+            var configuration_matches = false;
             if (configurations != null)
             {
                 foreach (var configuration in configurations)
                 {
                     if (configuration == Robot_info.Robot_configuration)
-                        flag = true;
+                        configuration_matches = true;
                 }
             }
-            return flag;
+            return configuration_matches;
         }
         public static void Check_for_software_update(string selected_esb = null)
         {
