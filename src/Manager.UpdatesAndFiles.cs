@@ -95,13 +95,13 @@ namespace Server
                     {
                         // Accepts only ASCII letters, digits and spaces. An empty string also
                         // matches, which is why emptiness is tested separately.
-                        Regex r = new Regex(@"^[a-zA-Z0-9 ]*$");
+                        Regex serial_pattern = new Regex(@"^[a-zA-Z0-9 ]*$");
                         // The mainboard version is reported only when the robot serial passes the
                         // pattern and the mainboard serial is not empty. Without network access
                         // nothing is reported and result stays empty.
-                        if (Robot_info.Robot_serial_number != String.Empty && r.IsMatch(Robot_info.Robot_serial_number) && Robot_info.Mainboard_serial_number != string.Empty)
+                        if (Robot_info.Robot_serial_number != String.Empty && serial_pattern.IsMatch(Robot_info.Robot_serial_number) && Robot_info.Mainboard_serial_number != string.Empty)
                             result = PriorityAPI.Update_priority_mainboard_version(Robot_info.Robot_serial_number, (int)Robot_info.Robot_type, Robot_info.Mainboard_serial_number, Robot_info.Mainboard_version);
-                        else if (Robot_info.Robot_serial_number == String.Empty || !r.IsMatch(Robot_info.Robot_serial_number))
+                        else if (Robot_info.Robot_serial_number == String.Empty || !serial_pattern.IsMatch(Robot_info.Robot_serial_number))
                             result += "Invalid Robot Serial Number";
                         else
                             result += "Invalid Mainboard Serial Number";
@@ -276,11 +276,11 @@ namespace Server
                     // list Last() throws, and the catch below publishes a failure.
                     path = Get_robot_settings_List().Last().Value;
                 }
-                using StreamReader str = new StreamReader(File.OpenRead(path));
+                using StreamReader settings_reader = new StreamReader(File.OpenRead(path));
                 int max_try_count = 3;
-                while (!str.EndOfStream)
+                while (!settings_reader.EndOfStream)
                 {
-                    string data = str.ReadLine();
+                    string data = settings_reader.ReadLine();
                     // A field that fails to parse becomes 0. A line with fewer than three
                     // comma-separated fields throws, which ends the load through the catch as a
                     // failure.
