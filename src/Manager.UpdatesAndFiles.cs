@@ -47,7 +47,7 @@ namespace Server
             // Every branch below assigns all four values. The error flag decides whether the
             // matched row is copied into Robot_info at the end.
             bool error = true;
-            bool have_update = false; ;
+            bool have_update = false;
             string error_result = String.Empty;
             string software_version_str = string.Empty;
             SoftwareVerions current_version = new SoftwareVerions();
@@ -689,7 +689,7 @@ namespace Server
                 // calls reuse it even when a different configuration is selected.
                 if (Send_feedback_mail_api == null)//Create MailAPI only onces
                     Send_feedback_mail_api = new MailAPI(Selected_mail_configuration.Source_mail, Selected_mail_configuration.User_name, Selected_mail_configuration.Password, Selected_mail_configuration.Smtp, Selected_mail_configuration.Port);
-                Send_feedback_mail_api.Release_mail(); ;//Stop the connection
+                Send_feedback_mail_api.Release_mail();//Stop the connection
                 List<string> attached_files_list = new List<string>();
                 if (attach_logs)//if user wants to attches the logs generate bunch of files and send them as zip file
                 {
@@ -717,7 +717,7 @@ namespace Server
                         List<string> files_to_attach = new List<string>();
                         files_to_attach.AddRange(directoryInfo.GetFiles().OrderByDescending(fi => fi.LastWriteTime).Take(i).Select(n => n.FullName).ToList());//extract 3 files from the log folder
                         Extract_files_to_zip(files_to_attach);// extract and zip all the 3 file and put it in another file
-                        long attached_logs_file_size = new FileInfo(@"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp.zip").Length; ;//Get the size of the zip file
+                        long attached_logs_file_size = new FileInfo(@"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp.zip").Length;//Get the size of the zip file
                         if (attached_logs_file_size + system_info_files_size < Selected_mail_configuration.Max_size)// if the zip and the system info smaller the than the max size add to the list
                         {
                             attached_files_list.AddRange(new List<string>() { @"C:\RenbeLio\Robotools\Project\Files\Temp\zip temp.zip", (Application_local_folder_path + @"Temp\system_view.txt") });
