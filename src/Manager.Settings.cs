@@ -377,9 +377,9 @@ namespace Server
                     Sql_server_dns_list.Add(new SqlParamType("sql-backup2.example", "SQL server connection test success." + Environment.NewLine, "<user>", "<password>", @"\DMZ-SQL,1010", "SW_ROBOTOOLS"));
                     Local_sql_server_path = new SqlParamType(@"C:\RenbeLio\Robotools\Project\Files\Local DB", "", "<user>", "<password>", "", "SW_ROBOTOOLS");
                     Application_local_folder_path = @"C:\RenbeLio\Robotools\Project\Files\";
-                    Folders_to_download_from_remote_server.Add("Test Images\\".Remove("Test Images\\".Length - 1));
-                    Folders_to_download_from_remote_server.Add("Software Versions\\".Remove("Software Versions\\".Length - 1));
-                    Folders_to_download_from_remote_server.Add("Buttons Icon\\".Remove("Buttons Icon\\".Length - 1));
+                    Folders_to_download_from_remote_server.Add("Test Images");
+                    Folders_to_download_from_remote_server.Add("Software Versions");
+                    Folders_to_download_from_remote_server.Add("Buttons Icon");
                     Db_tables.Add(new DbTablesType("SW_PRODUCT_LINE", "Model", Insert_model_table_to_list));
                     Db_tables.Add(new DbTablesType("SW_ROBOTOOLS", "[Software Versions]", Insert_software_versions_table_to_list));
                     Db_tables.Add(new DbTablesType("SW_ROBOTOOLS", "[Debug Parameters]", Insert_debug_info_table_to_list, new List<string>() { "Debug Type", "Row Prefix", "Debug Row Number" }));
