@@ -57,7 +57,7 @@ namespace Server
                 // A missing width (Infinity or NaN) is stored as an empty string. For example, 120
                 // is stored as "120" and NaN as "". Unlike the update path, zero is kept here and
                 // stored as "0".
-                var tMax_witdh = double.IsInfinity(new_translation_key.Max_witdh) ||
+                var max_width_text = double.IsInfinity(new_translation_key.Max_witdh) ||
                                  double.IsNaN(
                                      new_translation_key.Max_witdh) //Check if max witdh exist in translation table
                     ? ""
@@ -79,7 +79,7 @@ namespace Server
                     },
                     new[] {
                         new_translation_key.Source_string,
-                        tMax_witdh,
+                        max_width_text,
                         new_translation_key.Controller_name,
                         new_translation_key.Font_weight,
                         new_translation_key.Font_family,
@@ -111,7 +111,7 @@ namespace Server
                 {
                     Database_api.Database_initial_catalog = "SW_ROBOTOOLS";
                     // Here a zero width is also written as empty, so both 0 and NaN give "".
-                    var tMax_witdh = double.IsInfinity(new_translation_key.Max_witdh) ||
+                    var max_width_text = double.IsInfinity(new_translation_key.Max_witdh) ||
                                      double.IsNaN(new_translation_key.Max_witdh) ||
                                      new_translation_key.Max_witdh == 0 //Check if max witdh exist in translation table
                         ? ""
@@ -129,7 +129,7 @@ namespace Server
                         };
 
                     string[] values_row = {
-                            new_translation_key.Source_string, tMax_witdh,
+                            new_translation_key.Source_string, max_width_text,
                             new_translation_key.Controller_name, new_translation_key.Font_weight,
                             new_translation_key.Font_family, new_translation_key.Font_style,
                             new_translation_key.Font_stretch,
