@@ -270,11 +270,11 @@ namespace Server
         {
             try
             {
-                var error = PriorityAPI.Get_all_robot_data_from_priority("RC1751024068", 3000);
-                Add_line_to_log_file("Data History priority Connection", error[0]);
-                if (error[0].Split('=')[1] == "220") return false;
-                if (error[0].Split('=')[1] == "250") return false;
-                if (error[0] == "The remote name could not be resolved: 'priority-gateway.example'") return false;
+                var robot_record = PriorityAPI.Get_all_robot_data_from_priority("RC1751024068", 3000);
+                Add_line_to_log_file("Data History priority Connection", robot_record[0]);
+                if (robot_record[0].Split('=')[1] == "220") return false;
+                if (robot_record[0].Split('=')[1] == "250") return false;
+                if (robot_record[0] == "The remote name could not be resolved: 'priority-gateway.example'") return false;
             }
             catch (Exception)
             {
@@ -298,13 +298,13 @@ namespace Server
                     else return false;
                 }
 
-                var error_list = PriorityAPI.Get_all_robot_data_from_priority(robot_serial_number, 3000);
-                if (error_list[0] == "The remote name could not be resolved: 'priority-gateway.example'")
+                var robot_record = PriorityAPI.Get_all_robot_data_from_priority(robot_serial_number, 3000);
+                if (robot_record[0] == "The remote name could not be resolved: 'priority-gateway.example'")
                     return false;
                 // The second response entry holds the error text. Only the three messages listed
                 // below mark the robot as unknown or refused. Any other text, including an empty
                 // one, counts as a match.
-                var error_code = error_list[1];
+                var error_code = robot_record[1];
                 return error_code != "ErrorMsg=No Data Found" &&
                        error_code != "ErrorMsg=Parameter input is not valid" &&
                        error_code !=
@@ -325,12 +325,12 @@ namespace Server
             GlobalVariables.RobotType robot_type = GlobalVariables.RobotType.None;
             try
             {
-                var error_list = PriorityAPI.Get_all_robot_data_from_priority(robot_serial_number);
+                var robot_record = PriorityAPI.Get_all_robot_data_from_priority(robot_serial_number);
                 // The platform is read only from index 19, so the response needs at least 20
                 // entries.
-                if (error_list.Count() > 19)
+                if (robot_record.Count() > 19)
                 {
-                    switch (error_list[19])
+                    switch (robot_record[19])
                     {
                         case "Platform=RS Robot":
                             robot_type = GlobalVariables.RobotType.RS_robot;
