@@ -551,20 +551,20 @@ namespace Server
             {
                 Ble_dongle_driver_install = true;
                 //Event
-                var th_co_com = new Thread(
+                var watcher_thread = new Thread(
                     o =>
                     {
                         // The query matches any Win32_DeviceChangeEvent, so any device change
                         // while the watcher runs sets the flag, not only the new ports.
-                        var watcher_com_com = new ManagementEventWatcher("Select * from Win32_DeviceChangeEvent");
+                        var watcher = new ManagementEventWatcher("Select * from Win32_DeviceChangeEvent");
                         //Start checking for the device change event.
 
-                        watcher_com_com.EventArrived += Install_com0com_event;
+                        watcher.EventArrived += Install_com0com_event;
 
-                        watcher_com_com.Start();
+                        watcher.Start();
                     });
 
-                th_co_com.Start();
+                watcher_thread.Start();
                 //Process
                 var process = new Process();
                 process.StartInfo.FileName = "cmd.exe";
@@ -586,7 +586,7 @@ namespace Server
                 // Close frees the Process handle without waiting for the shell or the installer to
                 // finish.
                 process.Close();
-                th_co_com.Abort();
+                watcher_thread.Abort();
             }
             catch (Exception e)
             {
