@@ -457,8 +457,7 @@ namespace Server
         public static bool Docking_station_Set_signal_type(WireSignalType wires_signal)
         {
             if (Docking_station_api == null) return false;
-            var isSignalType = Docking_station_api.Set_signal_type(wires_signal);
-            return isSignalType;
+            return Docking_station_api.Set_signal_type(wires_signal);
         }
 
         #endregion
@@ -472,8 +471,7 @@ namespace Server
         public static bool Set_garden_parameters(GardenType garden_type, GardenLength garden_length, WireThickness wire_thicknes = WireThickness.One_ohm, bool open = true)
         {
             if (Ate_api == null) return false;
-            var isGarden = Ate_api.Ate_config_garden(garden_type, garden_length, wire_thicknes, open);
-            return isGarden;
+            return Ate_api.Ate_config_garden(garden_type, garden_length, wire_thicknes, open);
         }
         
         /// <summary>
