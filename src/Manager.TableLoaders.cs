@@ -940,10 +940,10 @@ namespace Server
 
             // Reads the JSON last written by Get_selected_language, which may be for any language
             // chosen earlier.
-            var jasonstr = Settings.Default.Traslation_jason; 
+            var translations_json = Settings.Default.Traslation_jason; 
 
             GlobalVariables.Languages_dictionary =
-                JsonConvert.DeserializeObject<Dictionary<GlobalVariables.TranslationRowType, string>>(jasonstr,
+                JsonConvert.DeserializeObject<Dictionary<GlobalVariables.TranslationRowType, string>>(translations_json,
                     jsonSerializerSetting);
 
             // Deserializing can return null when the setting holds no dictionary, for example the
