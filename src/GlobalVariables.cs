@@ -137,11 +137,6 @@ namespace Server
             RC_robot = 2,
             RX_robot = 3,
             RK_robot = 4,
-
-            /// <summary>
-            /// Same value as None (RkAPI.3.cs writes NoRobot where the rest of the code writes None).
-            /// </summary>
-            NoRobot = None,
         }
 
         /// <summary>

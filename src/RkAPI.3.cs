@@ -436,7 +436,7 @@ namespace Server
             var message_types_count = 3;
 
             if (incoming_packet[8] == 0 ||
-                Manager.Robot_info.Robot_type == GlobalVariables.RobotType.NoRobot ||
+                Manager.Robot_info.Robot_type == GlobalVariables.RobotType.None ||
                 GlobalVariables.Robot_user_messages == null)
                 return;
 
