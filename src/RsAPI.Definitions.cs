@@ -3,7 +3,7 @@ namespace Server
     /// <summary>
     /// RsAPI: constructor, singleton and the enums the RS code and Manager's reflection look up by name.
     /// Message ids, miscellaneous sub-ids and shared names take RkAPI's values; RS EEPROM ids
-    /// follow the ids RcAPI.2.cs reads for the same settings (RsAPI.2.cs:300 compares with RETURN_TO_MISSION_ZONE_1 where RcAPI.2.cs:276 compares with 509).
+    /// follow the ids RcAPI.Commands.cs reads for the same settings (RsAPI.Commands.cs:300 compares with RETURN_TO_MISSION_ZONE_1 where RcAPI.Commands.cs:276 compares with 509).
     /// </summary>
     public partial class RsAPI : RobotAPI
     {
@@ -150,7 +150,7 @@ namespace Server
             API_EEPROM_PARAM_ID_PROGRAM_RETURN_TO_MISSION_ZONE_7 = 513,
             API_EEPROM_PARAM_ID_PROGRAM_RETURN_TO_MISSION_ZONE_8 = 514,
             API_EEPROM_PARAM_ID_PROGRAM_RETURN_TO_MISSION_ZONE_9 = 515,
-            // operation log: 10 entries each (id + 0..9, RsAPI.2.cs:419-424)
+            // operation log: 10 entries each (id + 0..9, RsAPI.Commands.cs:419-424)
             API_EEPROM_PARAM_ID_FILEINFO_DATE = 520,
             API_EEPROM_PARAM_ID_FILEINFO_END_TIME = 530,
             API_EEPROM_PARAM_ID_FILEINFO_BATTERY_VOLTAGE_BEFORE_MOWING = 540,

@@ -12,7 +12,7 @@ namespace Server
         private static readonly object lockObj = new object();
         public static List<GlobalVariables.ApiMessageCommandType> ApiMessages;
 
-        // the RC code uses these names as plain numbers: BIT packet ids (as RsAPI.2.cs:101), uart packet type and a 16-bit shift (as RsAPI.cs:31)
+        // the RC code uses these names as plain numbers: BIT packet ids (as RsAPI.Commands.cs:101), uart packet type and a 16-bit shift (as RsAPI.cs:31)
         private const int API_MSG_TYPE_RC_TELEMETRY_BATTERY_CELL_7_VOLT = 80;
         private const int API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT = 30;
         private const int API_MSG_TYPE_RC_TELEMETRY_DRIVE_RIGHT_PWM = 16;
