@@ -14,14 +14,14 @@ namespace Server
         {
             try
             {
-                byte test_id = incoming_packet[8];
-                byte test_option_index = incoming_packet[9];
-                byte bit_state = incoming_packet[10];
-                byte last_stage = incoming_packet[11];
-                byte state = incoming_packet[BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX];
+                byte test_id = incoming_packet[BIT_OUTGOING_OF_TEST_ID_INDEX];
+                byte test_option_index = incoming_packet[BIT_OUTGOING_OF_TEST_TYPE_INDEX];
+                byte bit_state = incoming_packet[BIT_OUTGOING_OF_BIT_STATE_INDEX];
+                byte last_stage = incoming_packet[BIT_OUTGOING_OF_BIT_STAGE_INDEX];
+                byte fail_stage = incoming_packet[BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX];
 
-                var user_message_id = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 13);
-                var error_code = GlobalFunctions.Convert_byte_array_to_ulong_value(incoming_packet, 15);
+                var user_message_id = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, BIT_OUTGOING_OF_USER_MESSAGE_ID_INDEX);
+                var error_code = GlobalFunctions.Convert_byte_array_to_ulong_value(incoming_packet, BIT_OUTGOING_OF_ERROR_BITMAP_INDEX);
 
                 long stage = 0;
 
@@ -35,12 +35,12 @@ namespace Server
                 }
                 else
                 {
-                    byte input_param_count = incoming_packet[19];
-                    byte output_param_count = incoming_packet[20];
+                    byte input_param_count = incoming_packet[BIT_OUTGOING_OF_NUMBER_OF_INPUT_PARAMS_INDEX];
+                    byte output_param_count = incoming_packet[BIT_OUTGOING_OF_NUMBER_OF_OUTPUT_PARAMS_INDEX];
                     var input_param_names = new List<string>();
-                    var output_param_values = new List<string>();
-                    var output_param_names = new List<string>();
                     var input_param_values = new List<string>();
+                    var output_param_names = new List<string>();
+                    var output_param_values = new List<string>();
                     var test_name = "";
 
                     var bit_output_param = GlobalVariables.Bit_output_params_table.FindAll(test => test.robot_type
@@ -55,8 +55,8 @@ namespace Server
                         {
                             for (int i = 0; i < input_param_count; i++)
                             {
-                                output_param_values.Add(GlobalFunctions
-                                .Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 21 + i * 2)).ToString());
+                                input_param_values.Add(GlobalFunctions
+                                .Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, BIT_OUTGOING_OF_PARAMS_START_INDEX + i * 2)).ToString());
                             }
 
                             input_param_names = bit_input_param[0].input_params.Select(param => param.param_name).ToList();
@@ -64,8 +64,8 @@ namespace Server
 
                             for (int i = 0; i < output_param_count; i++)
                             {
-                                input_param_values.Add(GlobalFunctions
-                                .Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 21 + input_param_count * 2 + i * 2)).ToString());
+                                output_param_values.Add(GlobalFunctions
+                                .Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, BIT_OUTGOING_OF_PARAMS_START_INDEX + input_param_count * 2 + i * 2)).ToString());
                             }
 
                             output_param_names = bit_output_param[0].output_param_names;
@@ -97,12 +97,12 @@ namespace Server
                             }
                             break;
                         case (byte)BitState.BIT_FAILED:
-                            Manager.Test_result_handler(Bit_test_id, output_param_names, input_param_values, error_code,
-                                stage, true, true, test_name, output_param_values, input_param_names);
+                            Manager.Test_result_handler(Bit_test_id, output_param_names, output_param_values, error_code,
+                                stage, true, true, test_name, input_param_values, input_param_names);
                             break;
                         case (byte)BitState.BIT_NOT_FULLY_COMPLETED:
-                            Manager.Test_result_handler(Bit_test_id, output_param_names, input_param_values, error_code,
-                                stage, true, false, test_name, output_param_values, input_param_names);
+                            Manager.Test_result_handler(Bit_test_id, output_param_names, output_param_values, error_code,
+                                stage, true, false, test_name, input_param_values, input_param_names);
                             break;
                     }
 
