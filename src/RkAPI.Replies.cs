@@ -127,7 +127,7 @@ namespace Server
                 Acknowledge_recived_auto_reset_event.Set();
             }
 
-            if (incoming_packet[6] == API_MSG_TYPE_RK_TELEMETRY_TILT_STATE && incoming_packet[7] == API_MSG_TYPE_RK_TELEMETRY_TILT_STATE)
+            if (incoming_packet[6] == 80 && incoming_packet[7] == 80)
             {
                 Bit_recived_auto_reset_event.Set();
             }
@@ -148,8 +148,8 @@ namespace Server
         public override void Analyze_incoming_eeprom_params_get_message(byte[] incoming_packet,
             int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
         {
-            if (incoming_packet[6] == API_MSG_TYPE_RK_TELEMETRY_SYSTEM_SWITCH_VOLTAGE
-                && incoming_packet[7] == API_MSG_TYPE_RK_TELEMETRY_SYSTEM_SWITCH_VOLTAGE)
+            if (incoming_packet[6] == 0x5A
+                && incoming_packet[7] == 0x5A)
             {
                 var next_index = 1;
 
@@ -181,7 +181,7 @@ namespace Server
                 found_robot = (GlobalVariables.RobotType)incoming_packet[8];
                 Manager.Robot_info.Software_configuration_id = incoming_packet[9];
                 Manager.Robot_info.Software_release_id = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10);
-                Manager.Robot_info.Mainboard_version = incoming_packet[BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX];
+                Manager.Robot_info.Mainboard_version = incoming_packet[12];
 
                 Response_info[Manager.Get_api_message_id("Robot_configuration", GlobalVariables.DeviceType.Robot)]
                     .api_parameters[0].parameter = (int)Manager.Robot_info.Robot_type;
@@ -242,7 +242,7 @@ namespace Server
                         GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10);
 
                     Response_info[22].api_parameters[2].parameter =
-                         GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX);
+                         GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 12);
                     break;
 
                 case MiscellaneousType.mainboard_current_consumption:
@@ -266,7 +266,7 @@ namespace Server
 
                     Response_info[22].api_parameters[1].parameter_string = string.Empty;
 
-                    for (int i = 0; i < BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX; i++)
+                    for (int i = 0; i < 12; i++)
                     {
                         Response_info[22].api_parameters[1].parameter_string += (Convert.ToChar(incoming_packet[11 + i])).ToString();
                     }
@@ -277,7 +277,7 @@ namespace Server
                         GlobalFunctions.Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10));
 
                     Response_info[22].api_parameters[2].parameter =
-                        GlobalFunctions.Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX));
+                        GlobalFunctions.Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 12));
 
                     Response_info[22].api_parameters[3].parameter =
                         incoming_packet[14];
@@ -294,7 +294,7 @@ namespace Server
                 case MiscellaneousType.bluetooth_robot_mac_address:
                     Response_info[22].api_parameters[0].parameter_string = string.Empty;
 
-                    for (int i = 0; i < BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX; i++)
+                    for (int i = 0; i < 12; i++)
                     {
                         Response_info[22].api_parameters[0].parameter_string += (Convert.ToChar(incoming_packet[10 + i])).ToString();
                     }
@@ -310,7 +310,7 @@ namespace Server
                         GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10);
 
                     Response_info[22].api_parameters[2].parameter =
-                        GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX);
+                        GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 12);
                     break;
 
                 case MiscellaneousType.send_free_text:
@@ -360,7 +360,7 @@ namespace Server
                         GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10);
 
                     Response_info[22].api_parameters[2].parameter =
-                        incoming_packet[BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX];
+                        incoming_packet[12];
                     break;
 
                 case MiscellaneousType.gsm_uart_test:
@@ -382,7 +382,7 @@ namespace Server
                         incoming_packet[11];
 
                     Response_info[22].api_parameters[2].parameter =
-                        incoming_packet[BIT_OUTGOING_OF_BIT_FAIL_STAGE_INDEX];
+                        incoming_packet[12];
 
                     Response_info[22].api_parameters[3].parameter =
                         GlobalFunctions.Convert_ushort_to_short(GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 13));
@@ -421,7 +421,7 @@ namespace Server
                     .api_parameters[0].parameter = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 8);
 
                 // idle till end of rom crc calculate
-                Thread.Sleep(API_MSG_TYPE_RK_TELEMETRY_WIRE_SIGNAL_DETECT);
+                Thread.Sleep(50);
                 // RK robot don't return result
                 Get_rom_crc_reset_event.Set();
             }
