@@ -284,7 +284,7 @@ namespace Server
             parameters_to_send.Add(left_direction);
             parameters_to_send.Add(right_direction);
 
-            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Mow_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Mow_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, 30));
             return;
         }
 
@@ -417,13 +417,13 @@ namespace Server
                 return;
             }
 
-            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Bit.GetHashCode(), API_MSG_TYPE_RK_TELEMETRY_TILT_STATE, API_MSG_TYPE_RK_TELEMETRY_TILT_STATE, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Bit.GetHashCode(), 80, 80, parameters_to_send, 0, 0, 30));
             if (wait_for_ack)
             {
                 while (!Wait_for_bit_acknowledge(max_waiting_time) && max_retry > 0)
                 {
                     Thread.Sleep(100);
-                    Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Bit.GetHashCode(), API_MSG_TYPE_RK_TELEMETRY_TILT_STATE, API_MSG_TYPE_RK_TELEMETRY_TILT_STATE, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+                    Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Bit.GetHashCode(), 80, 80, parameters_to_send, 0, 0, 30));
 
                     max_retry--;
                 }
@@ -438,7 +438,7 @@ namespace Server
         public override void Drive_motors_enable(byte left_direction, byte right_direction, byte left_pwm, byte right_pwm)
         {
             List<byte> parameters_to_send = new List<byte> { left_direction, left_pwm, right_direction, right_pwm };
-            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.drive_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.drive_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, 30));
         }
 
         public override GlobalVariables.LawnOptionsAlternativeInfo Get_lawn_options_alternative_info()
@@ -563,7 +563,7 @@ namespace Server
         {
             Sd_card_command = GlobalVariables.SdCardCommand.Get_files_name;
             GlobalVariables.Sd_files = new List<GlobalVariables.SdFileType>();
-            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, new List<byte>() { (byte)Sd_card_command.GetHashCode() }, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, new List<byte>() { (byte)Sd_card_command.GetHashCode() }, 0, 0, 30));
         }
 
         public override void Get_sd_card_files_content(List<string> files_name)
@@ -584,7 +584,7 @@ namespace Server
                 parameters_to_send.AddRange(encoding.GetBytes(Selected_file_name));
                 parameters_to_send.Add(0x00);
                 sd_file_content.Clear();
-                Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+                Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, parameters_to_send, 0, 0, 30));
 
                 while (RobotAPI.Sd_card_auto_reset_event.WaitOne(4000))
                 {
@@ -615,7 +615,7 @@ namespace Server
                 parameters_to_send.Add(0x00);
 
                 RobotAPI.Sd_card_auto_reset_event.Reset();
-                Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+                Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.sd_card.GetHashCode(), 0, 0, parameters_to_send, 0, 0, 30));
                 if (!RobotAPI.Sd_card_auto_reset_event.WaitOne(4000))
                 {
                 }
@@ -665,7 +665,7 @@ namespace Server
         {
             List<byte> parameters_to_send = new List<byte>();
             parameters_to_send.Add(Convert.ToByte(enable));
-            Robot_send_miscellaneous(API_MSG_TYPE_RK_TELEMETRY_BATTERY_STATE, parameters_to_send, false, 500);
+            Robot_send_miscellaneous(MiscellaneousType.enable_disable_debug.GetHashCode(), parameters_to_send, false, 500);
         }
 
         public override void Robot_set_mow_pwm(double pwm, Int32 direction)
@@ -680,7 +680,7 @@ namespace Server
             parameters_to_send.Add((byte)direction);   //u8_param_6
             parameters_to_send.Add((byte)Math.Abs(pwm));   //u8_param_7
 
-            Robot_packet_send(Robot_prepare_packet_to_send((byte)ApiMessageId.Mow_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.Mow_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, 30));
             return;
         }
 
@@ -692,7 +692,7 @@ namespace Server
             parameters_to_send.Add(direction_right);  //u8_param_2
             parameters_to_send.Add(pwm_right);  //u8_param_3
 
-            Robot_packet_send(Robot_prepare_packet_to_send((byte)ApiMessageId.drive_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(ApiMessageId.drive_motor.GetHashCode(), 0, 0, parameters_to_send, 0, 0, 30));
             return;
         }
 
@@ -721,7 +721,7 @@ namespace Server
             List<byte> parameters_to_send = new List<byte>() { remote_control_parameter, drive_direction, pwm_value, 0x00, 0x00 };
 
             // send command 
-            Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("remote_control", DeviceType.Robot), 0, 0, parameters_to_send, 0, 0, API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_SPEED));
+            Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("remote_control", DeviceType.Robot), 0, 0, parameters_to_send, 0, 0, 30));
 
             Remote_control_safety_counter++;
             if (Remote_control_safety_counter >= 15) Remote_control_safety_counter = 0;
