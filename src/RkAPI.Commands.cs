@@ -511,11 +511,11 @@ namespace Server
             {
                 DataRow row = battery_run_time_log.NewRow();
 
-                long date_robot_type = GlobalFunctions.Get_eeprom_value_by_id(API_MSG_TYPE_RK_TELEMETRY_TILT_ANGLE_VERTICAL + i, GlobalVariables.Eeprom_param_values, false);
-                long time_robot_type = GlobalFunctions.Get_eeprom_value_by_id(121 + i, GlobalVariables.Eeprom_param_values, false);
-                long day_count_robot_type = GlobalFunctions.Get_eeprom_value_by_id(91 + i, GlobalVariables.Eeprom_param_values, false);
-                long battery_voltage_robot_type = GlobalFunctions.Get_eeprom_value_by_id(111 + i, GlobalVariables.Eeprom_param_values, false);
-                long operation_time_minutes_robot_type = GlobalFunctions.Get_eeprom_value_by_id(101 + i, GlobalVariables.Eeprom_param_values, false);
+                long date_robot_type = GlobalFunctions.Get_eeprom_value_by_id((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_DATE_1 + i, GlobalVariables.Eeprom_param_values, false);
+                long time_robot_type = GlobalFunctions.Get_eeprom_value_by_id((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_TIME_1 + i, GlobalVariables.Eeprom_param_values, false);
+                long day_count_robot_type = GlobalFunctions.Get_eeprom_value_by_id((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_DAY_COUNT_1 + i, GlobalVariables.Eeprom_param_values, false);
+                long battery_voltage_robot_type = GlobalFunctions.Get_eeprom_value_by_id((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_VOLT_1 + i, GlobalVariables.Eeprom_param_values, false);
+                long operation_time_minutes_robot_type = GlobalFunctions.Get_eeprom_value_by_id((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_MINUTES_1 + i, GlobalVariables.Eeprom_param_values, false);
 
                 row[(int)BatteryRunTimeLogColumns.index] = i + 1;
 
@@ -551,11 +551,11 @@ namespace Server
         {
             for (int i = 0; i < 10; i++)
             {
-                Update_eeprom(API_MSG_TYPE_RK_TELEMETRY_TILT_ANGLE_VERTICAL + i, -1);
-                Update_eeprom(121 + i, 65535);
-                Update_eeprom(91 + i, -1);
-                Update_eeprom(111 + i, 65535);
-                Update_eeprom(101 + i, 65535);
+                Update_eeprom((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_DATE_1 + i, -1);
+                Update_eeprom((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_TIME_1 + i, 65535);
+                Update_eeprom((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_DAY_COUNT_1 + i, -1);
+                Update_eeprom((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_VOLT_1 + i, 65535);
+                Update_eeprom((int)EepromParameterId.API_EEPROM_PARAM_ID_BATTERY_RUN_TIME_MINUTES_1 + i, 65535);
             }
         }
 
