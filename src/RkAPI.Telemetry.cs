@@ -6,22 +6,22 @@ namespace Server
         public override void Analyze_incoming_telemetry_message(byte[] incoming_packet, int message_size, int packet_type,
         int message_id, int indication_byte_1, int indication_byte_2)
         {
-            Response_info[2].api_parameters[0].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 8)
-                ? (int)incoming_packet[8] : 0;
-            Response_info[2].api_parameters[1].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 9)
-                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 9) : 0;
-            Response_info[2].api_parameters[2].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 11)
-                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 11) : 0;
-            Response_info[2].api_parameters[3].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 13)
-                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 13) : 0;
-            Response_info[2].api_parameters[4].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 15)
-                ? (uint)GlobalFunctions.Convert_byte_array_to_ulong_value(incoming_packet, 15) : 0;
-            Response_info[2].api_parameters[5].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 19)
-                ? (int)incoming_packet[19] : 0;
-            Response_info[2].api_parameters[6].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 20)
-                ? (int)incoming_packet[20] : 0;
-            Response_info[2].api_parameters[7].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > 21)
-                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 21) : 0;
+            Response_info[2].api_parameters[0].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_LIFT_STATE)
+                ? (int)incoming_packet[API_MSG_TYPE_RK_TELEMETRY_LIFT_STATE] : 0;
+            Response_info[2].api_parameters[1].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_LIFT_READING_FRONT_LEFT)
+                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_LIFT_READING_FRONT_LEFT) : 0;
+            Response_info[2].api_parameters[2].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_LIFT_READING_FRONT_RIGHT)
+                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_LIFT_READING_FRONT_RIGHT) : 0;
+            Response_info[2].api_parameters[3].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_LIFT_READING_REAR)
+                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_LIFT_READING_REAR) : 0;
+            Response_info[2].api_parameters[4].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_REMOTE_CONTROL_BUTTONS)
+                ? (uint)GlobalFunctions.Convert_byte_array_to_ulong_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_REMOTE_CONTROL_BUTTONS) : 0;
+            Response_info[2].api_parameters[5].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_ROBOT_BUTTONS)
+                ? (int)incoming_packet[API_MSG_TYPE_RK_TELEMETRY_ROBOT_BUTTONS] : 0;
+            Response_info[2].api_parameters[6].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_SOFTWARE_CONFIGURATION)
+                ? (int)incoming_packet[API_MSG_TYPE_RK_TELEMETRY_SOFTWARE_CONFIGURATION] : 0;
+            Response_info[2].api_parameters[7].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_SOFTWARE_VERSION_RELEASE_ID)
+                ? (int)GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, API_MSG_TYPE_RK_TELEMETRY_SOFTWARE_VERSION_RELEASE_ID) : 0;
             Response_info[2].api_parameters[8].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_HARDWARE_VERSION_ID)
                 ? (int)incoming_packet[API_MSG_TYPE_RK_TELEMETRY_HARDWARE_VERSION_ID] : 0;
             Response_info[2].api_parameters[9].parameter = (API_MSG_TYPE_RK_TELEMETRY_DATA_SIZE > API_MSG_TYPE_RK_TELEMETRY_DRIVE_LEFT_PWM)
