@@ -430,7 +430,7 @@ namespace Server
         public override void Analyze_incoming_user_message(byte[] incoming_packet,
             int message_size, int packet_type, int message_id, int indication_byte_1, int indication_byte_2)
         {
-            GlobalVariables.RobotUserMessageType temp;
+            GlobalVariables.RobotUserMessageType message_found;
             var message = string.Empty;
             long message_type_bit = 1;
             var message_types_count = 3;
@@ -444,13 +444,13 @@ namespace Server
             {
                 if (i == 0 && ((incoming_packet[8] & message_type_bit) !=0))
                 {
-                    temp = GlobalVariables.Robot_user_messages.Find(
+                    message_found = GlobalVariables.Robot_user_messages.Find(
                         msg => msg.Message_type == 0 && msg.Robot_type == Manager.Robot_info.Robot_type &&
                                msg.Message_id == GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 9));
 
-                    if (temp != null)
+                    if (message_found != null)
                     {
-                        message = temp.Message;
+                        message = message_found.Message;
                         Manager.Send_robot_message_Notification(message, GlobalVariables.RobotMessageType.User_message);
                     }
                     else if (Manager.Robot_info.Robot_type == GlobalVariables.RobotType.RK_robot)
@@ -461,14 +461,14 @@ namespace Server
                 }
                 else if (i == 1 && ((incoming_packet[8] & message_type_bit) != 0))
                 {
-                    temp = GlobalVariables.Robot_user_messages.Find(
+                    message_found = GlobalVariables.Robot_user_messages.Find(
                         msg => msg.Message_type == GlobalVariables.RobotMessageType.System_failure &&
                                msg.Robot_type == Manager.Robot_info.Robot_type &&
                                msg.Message_id == GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 13));
 
-                    if (temp != null)
+                    if (message_found != null)
                     {
-                        message = temp.Message;
+                        message = message_found.Message;
                         Manager.Send_robot_message_Notification(message, GlobalVariables.RobotMessageType.System_failure);
                         // stop current test and save result
                         Manager.Stop_test_by_system_failure(message);
@@ -482,14 +482,14 @@ namespace Server
                 else if (i == 2 && ((incoming_packet[8] & message_type_bit) !=0) &&
                          GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 13) == 0)
                 {
-                    temp = GlobalVariables.Robot_user_messages.Find(
+                    message_found = GlobalVariables.Robot_user_messages.Find(
                         msg => msg.Message_type == GlobalVariables.RobotMessageType.Stop_reason &&
                                msg.Robot_type == Manager.Robot_info.Robot_type &&
                                msg.Message_id == GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 11));
 
-                    if (temp != null)
+                    if (message_found != null)
                     {
-                        message = temp.Message;
+                        message = message_found.Message;
                         Manager.Send_robot_message_Notification(message, GlobalVariables.RobotMessageType.Stop_reason);
                     }
                     else if (Manager.Robot_info.Robot_type == GlobalVariables.RobotType.RK_robot)
