@@ -30,7 +30,7 @@ namespace Server
         public override void Robot_get_special_information(int type)
         {
             Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.special_information.GetHashCode(), 0, 0, null, type,
-                0, API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT));
+                0, 30));
         }
         public override int Get_bit_test_id(string test_name)
         {
@@ -55,7 +55,7 @@ namespace Server
             data.Add(left_pwm);
             data.Add(left_direction);
             Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Mow_motor.GetHashCode(), 0, 0, data,
-                0, 0, API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT));
+                0, 0, 30));
 
         }
 
@@ -150,16 +150,16 @@ namespace Server
                     ack_message[changed_param.Key * 2 + 4] = chr[1];
                 }
             }
-            Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Bit.GetHashCode(), API_MSG_TYPE_RC_TELEMETRY_BATTERY_CELL_7_VOLT,
-                API_MSG_TYPE_RC_TELEMETRY_BATTERY_CELL_7_VOLT, ack_message, 0, 0, API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT));
+            Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Bit.GetHashCode(), 80,
+                80, ack_message, 0, 0, 30));
 
             if (wait_for_ack)
             {
                 while (!Wait_for_bit_acknowledge(max_waiting_time) && max_retry > 0)
                 {
                     Thread.Sleep(100);
-                    Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Bit.GetHashCode(), API_MSG_TYPE_RC_TELEMETRY_BATTERY_CELL_7_VOLT,
-                        API_MSG_TYPE_RC_TELEMETRY_BATTERY_CELL_7_VOLT, ack_message, 0, 0, API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT));
+                    Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Bit.GetHashCode(), 80,
+                        80, ack_message, 0, 0, 30));
                     max_retry--;
                 }
             }
@@ -181,7 +181,7 @@ namespace Server
                 right_pwm,
             };
             Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.drive_motor.GetHashCode(), 0, 0, data,
-                0, 0, API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT));
+                0, 0, 30));
 
         }
         public override DataTable Get_lawn_options_table()

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Server
 {
     /// <summary>
-    /// RcAPI: constructor, singleton, constants and the enums the RC code and Manager's reflection look up by name.
+    /// RcAPI: constructor, singleton and the enums the RC code and Manager's reflection look up by name.
     /// Message ids, miscellaneous sub-ids and shared names take RkAPI's values.
     /// </summary>
     public partial class RcAPI : RobotAPI
@@ -11,11 +11,6 @@ namespace Server
         private static volatile RcAPI instance;
         private static readonly object lockObj = new object();
         public static List<GlobalVariables.ApiMessageCommandType> ApiMessages;
-
-        // the RC code uses these names as plain numbers: BIT packet ids (as RsAPI.Commands.cs:101), uart packet type and a 16-bit shift (as RsAPI.cs:31)
-        private const int API_MSG_TYPE_RC_TELEMETRY_BATTERY_CELL_7_VOLT = 80;
-        private const int API_MSG_TYPE_RC_TELEMETRY_MOW_OVERCURRENT = 30;
-        private const int API_MSG_TYPE_RC_TELEMETRY_DRIVE_RIGHT_PWM = 16;
 
         public static RcAPI Instance(GlobalVariables.ConnectionType connection_type, string com_port = null)
         {

@@ -32,9 +32,9 @@ namespace Server
 
                 var output_params_size = Response_info[3].api_parameters[1].parameter;
                 var input_params_size1 = Response_info[3].api_parameters[2].parameter;
-                var test_errors = (Response_info[3].api_parameters[3].parameter & 0xffffL) << API_MSG_TYPE_RC_TELEMETRY_DRIVE_RIGHT_PWM |
+                var test_errors = (Response_info[3].api_parameters[3].parameter & 0xffffL) << 16 |
                                   Response_info[3].api_parameters[4].parameter & 0xffffL;
-                var test_warnings = (Response_info[3].api_parameters[5].parameter & 0xffffL) << API_MSG_TYPE_RC_TELEMETRY_DRIVE_RIGHT_PWM |
+                var test_warnings = (Response_info[3].api_parameters[5].parameter & 0xffffL) << 16 |
                                     Response_info[3].api_parameters[6].parameter & 0xffffL;
 
 
