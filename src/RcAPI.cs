@@ -30,8 +30,8 @@ namespace Server
                     }
                 }
 
-                var output_params_size = Response_info[3].api_parameters[1].parameter;
-                var input_params_size1 = Response_info[3].api_parameters[2].parameter;
+                var number_of_output_params = Response_info[3].api_parameters[1].parameter;
+                var number_of_input_params = Response_info[3].api_parameters[2].parameter;
                 var test_errors = (Response_info[3].api_parameters[3].parameter & 0xffffL) << 16 |
                                   Response_info[3].api_parameters[4].parameter & 0xffffL;
                 var test_warnings = (Response_info[3].api_parameters[5].parameter & 0xffffL) << 16 |
@@ -47,8 +47,8 @@ namespace Server
                 tt_names.Add("Test Errors");
                 tt_names.Add("Test Warnings");
 
-                tt_data.Add(output_params_size.ToString());
-                tt_data.Add(input_params_size1.ToString());
+                tt_data.Add(number_of_output_params.ToString());
+                tt_data.Add(number_of_input_params.ToString());
                 tt_data.Add(test_errors.ToString());
                 tt_data.Add(test_warnings.ToString());
 
@@ -57,7 +57,7 @@ namespace Server
                 {
                     if (inParamList.test_id == Bit_test_id && inParamList.robot_type == (int)Manager.Robot_info.Robot_type)
                     {
-                        for (int i = 0; i < input_params_size1; i++)
+                        for (int i = 0; i < number_of_input_params; i++)
                         {
                             tt_names.Add(inParamList.input_params[i + 1].param_name);
                             tt_data.Add(Response_info[3].api_parameters[7 + i].parameter.ToString());
@@ -73,7 +73,7 @@ namespace Server
                         for (int i = 0; i < outParamList.output_param_names.Count; i++)
                         {
                             tt_names.Add(outParamList.output_param_names[i]);
-                            tt_data.Add(Response_info[3].api_parameters[i + input_params_size1 + 7].parameter.ToString());
+                            tt_data.Add(Response_info[3].api_parameters[i + number_of_input_params + 7].parameter.ToString());
                         }
                     }
                 }
