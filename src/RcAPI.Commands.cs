@@ -49,9 +49,9 @@ namespace Server
         {
             List<byte> data = new List<byte>();
 
-            byte[] temp = GlobalFunctions.Convert_short_value_to_byte_array(time);
-            data.Add(temp[0]);
-            data.Add(temp[1]);
+            byte[] time_bytes = GlobalFunctions.Convert_short_value_to_byte_array(time);
+            data.Add(time_bytes[0]);
+            data.Add(time_bytes[1]);
             data.Add(left_pwm);
             data.Add(left_direction);
             Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Mow_motor.GetHashCode(), 0, 0, data,
@@ -79,12 +79,12 @@ namespace Server
         }
         public override Dictionary<int, string> Get_miscellaneous_names()
         {
-            Dictionary<int, string> eeprom_param_names = new Dictionary<int, string>();
+            Dictionary<int, string> miscellaneous_names = new Dictionary<int, string>();
             foreach (RcAPI.MiscellaneousType item in Enum.GetValues(typeof(RcAPI.MiscellaneousType)))
             {
-                eeprom_param_names.Add(item.GetHashCode(), item.ToString());
+                miscellaneous_names.Add(item.GetHashCode(), item.ToString());
             }
-            return eeprom_param_names;
+            return miscellaneous_names;
         }
         public override Dictionary<int, string> Get_api_messages_names()
         {
@@ -122,20 +122,20 @@ namespace Server
             int max_waiting_time = 1000, int max_retry = 10)
         {
             Bit_test_id = test_id;
-            // create ack message in case that there are several test parameters to send default 
-            List<byte> ack_message = new List<byte>();
-            ack_message.Add(bit_test_type);
-            ack_message.Add((byte)Bit_test_id);
+            // create BIT payload in case that there are several test parameters to send default 
+            List<byte> bit_payload = new List<byte>();
+            bit_payload.Add(bit_test_type);
+            bit_payload.Add((byte)Bit_test_id);
             foreach (BitTestInputParam item in Bit_input_params_table)
             {
                 if (item.robot_type == (int)Robot_info.Robot_type && item.test_id == Bit_test_id)
                 {
-                    ack_message.Add((byte)item.input_params.Count());
+                    bit_payload.Add((byte)item.input_params.Count());
                     foreach (var param in item.input_params)
                     {
-                        var chr = GlobalFunctions.Convert_short_value_to_byte_array((short)param.param_value);
-                        ack_message.Add(chr[0]);
-                        ack_message.Add(chr[1]);
+                        var value_bytes = GlobalFunctions.Convert_short_value_to_byte_array((short)param.param_value);
+                        bit_payload.Add(value_bytes[0]);
+                        bit_payload.Add(value_bytes[1]);
                     }
                     break;
                 }
@@ -145,13 +145,13 @@ namespace Server
             {
                 foreach (var changed_param in params_to_change)
                 {
-                    var chr = GlobalFunctions.Convert_short_value_to_byte_array(short.Parse(changed_param.Value));
-                    ack_message[changed_param.Key * 2 + 3] = chr[0];
-                    ack_message[changed_param.Key * 2 + 4] = chr[1];
+                    var value_bytes = GlobalFunctions.Convert_short_value_to_byte_array(short.Parse(changed_param.Value));
+                    bit_payload[changed_param.Key * 2 + 3] = value_bytes[0];
+                    bit_payload[changed_param.Key * 2 + 4] = value_bytes[1];
                 }
             }
             Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Bit.GetHashCode(), 80,
-                80, ack_message, 0, 0, 30));
+                80, bit_payload, 0, 0, 30));
 
             if (wait_for_ack)
             {
@@ -159,7 +159,7 @@ namespace Server
                 {
                     Thread.Sleep(100);
                     Robot_packet_send(Robot_prepare_packet_to_send(RcAPI.ApiMessageId.Bit.GetHashCode(), 80,
-                        80, ack_message, 0, 0, 30));
+                        80, bit_payload, 0, 0, 30));
                     max_retry--;
                 }
             }
