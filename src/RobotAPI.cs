@@ -460,9 +460,8 @@ namespace Server
                     switch (Robot_connection_type)
                     {
                         case ConnectionType.Serial_port:
-                            bool ret = true;
-                            bool ret1 = Communication_device.Update_port_parameters(port, GlobalVariables.DeviceType.Robot, robot_type);
-                            ret = Communication_device.Open();
+                            Communication_device.Update_port_parameters(port, GlobalVariables.DeviceType.Robot, robot_type);
+                            Communication_device.Open();
                             stopWatch.Restart();
                             Find_robot_auto_reset_event.Reset();
                             Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("Robot_configuration", DeviceType.Robot), 0, 0, null, 0, 0, 30));
@@ -490,9 +489,8 @@ namespace Server
                         case ConnectionType.Ble:
                             if (port.Contains("Mo"))
                             {
-                                bool ret2 = true;
-                                bool ret3 = Communication_device.Update_port_parameters("COM101", GlobalVariables.DeviceType.Robot, this.Robot_type);
-                                ret2 = Communication_device.Open();
+                                Communication_device.Update_port_parameters("COM101", GlobalVariables.DeviceType.Robot, this.Robot_type);
+                                Communication_device.Open();
                                 stopWatch.Restart();
                                 Find_robot_auto_reset_event.Reset();
                                 Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("Robot_configuration", DeviceType.Robot), 0, 0, null, 0, 0, 31));
