@@ -696,7 +696,7 @@ namespace Server
             {
                 Acknowledge_recived_auto_reset_event.Set();
             }
-            if (incoming_packet[4] == (byte)Barcode.BARCODE_MAIN_CHARGE_STATION && incoming_packet[5] == (byte)Barcode.BARCODE_MAIN_CHARGE_STATION)
+            if (incoming_packet[4] == 80 && incoming_packet[5] == 80)
             {
                 Bit_recived_auto_reset_event.Set();
             }
