@@ -779,12 +779,12 @@ namespace Server
             RobotUserMessageType message_found;
             string message_to_send = string.Empty;
             long bit_to_compare = 1;
-            int debug_statistic_message_type = 3;
+            int message_types_count = 3;
 
             if (incoming_packet[4] == 0 || Manager.Robot_info.Robot_type == RobotType.None)
                 return;
 
-            for (int i = 0; i < debug_statistic_message_type; i++)
+            for (int i = 0; i < message_types_count; i++)
             {
                 if (i == 0 && ((incoming_packet[4]) & bit_to_compare) != 0)
                 { //0x00 - User_message: system information, user messages
