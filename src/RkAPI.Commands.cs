@@ -443,14 +443,12 @@ namespace Server
 
         public override GlobalVariables.LawnOptionsAlternativeInfo Get_lawn_options_alternative_info()
         {
-            GlobalVariables.LawnOptionsAlternativeInfo lawn_options_alternative_info = new GlobalVariables.LawnOptionsAlternativeInfo();
-            return lawn_options_alternative_info;
+            return new GlobalVariables.LawnOptionsAlternativeInfo();
         }
 
         public override bool Send_lawn_options_info(GlobalVariables.LawnOptionsAlternativeInfo lawn_options_alternative_info)
         {
-            bool result = true;
-            return result;
+            return true;
         }
 
         public override DataTable Get_operation_events_log_table()
