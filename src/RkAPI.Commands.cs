@@ -700,7 +700,7 @@ namespace Server
             byte remote_control_parameter = 0x00;
             byte drive_direction = 0xFF;
             byte pwm_value = 100;
-            byte mow_form = (mow_enable) ? (byte)1 : (byte)0;
+            byte mow_bit = (mow_enable) ? (byte)1 : (byte)0;
             
             if (up_enable && right_enable) drive_direction = 0x16;
             else if (up_enable && left_enable) drive_direction = 0x9D;
@@ -712,7 +712,7 @@ namespace Server
             else if (down_enable) drive_direction = 0x5a;
             if (drive_direction == 0xFF) pwm_value = 0;
 
-                remote_control_parameter |= (byte)(mow_form << 1); //bit 1
+                remote_control_parameter |= (byte)(mow_bit << 1); //bit 1
                 remote_control_parameter |= (byte)(drive_mode << 2); //bit 2
                 remote_control_parameter |= (byte)(Remote_control_safety_counter << 3); //bit 3-7
 
