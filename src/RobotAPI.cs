@@ -1063,9 +1063,9 @@ namespace Server
                 Manager.Robot_info.Software_release_id = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 10);
                 Manager.Robot_info.Mainboard_version = incoming_packet[12];
                 Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.family_type].parameter = (int)Manager.Robot_info.Robot_type;
-                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_configuration_id].parameter = (int)Manager.Robot_info.Software_configuration_id;
-                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_version_release_id].parameter = (int)Manager.Robot_info.Software_release_id;
-                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.mainboard_version].parameter = (int)Manager.Robot_info.Mainboard_version;
+                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_configuration_id].parameter = Manager.Robot_info.Software_configuration_id;
+                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_version_release_id].parameter = Manager.Robot_info.Software_release_id;
+                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.mainboard_version].parameter = Manager.Robot_info.Mainboard_version;
                 Find_robot_auto_reset_event.Set();
             }
             else if (incoming_packet[4] != 0 && Enum.IsDefined(typeof(RobotType), (int)incoming_packet[4]) && ((GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 6)) != 0))
@@ -1074,9 +1074,9 @@ namespace Server
                 Manager.Robot_info.Software_release_id = GlobalFunctions.Convert_byte_array_to_ushort_value(incoming_packet, 6);
                 Manager.Robot_info.Mainboard_version = incoming_packet[8];
                 Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.family_type].parameter = (int)Manager.Robot_info.Robot_type;
-                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_configuration_id].parameter = (int)Manager.Robot_info.Software_configuration_id;
-                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_version_release_id].parameter = (int)Manager.Robot_info.Software_release_id;
-                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.mainboard_version].parameter = (int)Manager.Robot_info.Mainboard_version;
+                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_configuration_id].parameter = Manager.Robot_info.Software_configuration_id;
+                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.software_version_release_id].parameter = Manager.Robot_info.Software_release_id;
+                Response_info[Manager.Get_api_message_id("Robot_configuration")].api_parameters[(int)RobotConfigurationParameters.mainboard_version].parameter = Manager.Robot_info.Mainboard_version;
                 found_robot = (RobotType)incoming_packet[4];
                 Find_robot_auto_reset_event.Set();
             }
