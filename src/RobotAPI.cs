@@ -1301,9 +1301,9 @@ namespace Server
 
         public virtual bool Robot_get_eeprom_string(int string_id, bool wait_for_ack = false, int max_waiting_time = 500)
         {
-            byte[] Pgm_eeprom_param_id = GlobalFunctions.Convert_short_value_to_byte_array((short)string_id);
+            byte[] string_id_bytes = GlobalFunctions.Convert_short_value_to_byte_array((short)string_id);
             Requested_string_id = string_id;
-            Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("Eeprom_string_get", DeviceType.Robot), 0x46, Pgm_eeprom_param_id[1], null, string_id, 0xFE, 30));
+            Robot_packet_send(Robot_prepare_packet_to_send(Manager.Get_api_message_id("Eeprom_string_get", DeviceType.Robot), 0x46, string_id_bytes[1], null, string_id, 0xFE, 30));
             if (wait_for_ack)
                 return Wait_for_acknowledge(max_waiting_time);
             else
