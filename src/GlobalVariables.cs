@@ -324,11 +324,6 @@ namespace Server
             low,
         }
 
-        public enum Barcode
-        {
-            BARCODE_MAIN_CHARGE_STATION = 80,
-        }
-
         [Flags]
         public enum robot_bumper_state_enum
         {

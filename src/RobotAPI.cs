@@ -106,7 +106,6 @@ namespace Server
 
         public static byte Remote_control_safety_counter;
 
-        private int fail = 0;
 
         public int Requested_string_id;
         public List<GlobalVariables.ResponseInfoType> Response_info;
@@ -229,7 +228,6 @@ namespace Server
             byte incoming_state = 0;
             int incoming_packet_counter = 0;
             int incoming_packet_size = 0;
-            int tmp_incoming_packet_size = 0;
             int incoming_packet_type = 0;
             int message_id = 0;
             int indication_byte_1 = 0;
@@ -253,7 +251,6 @@ namespace Server
                                 {
                                     Incomming_packet_buffer = new byte[GlobalVariables.MAX_INCOMING_PACKET_SIZE];
                                     incoming_packet_counter = 0;
-                                    tmp_incoming_packet_size = 0;
                                     incoming_packet_type = 0;
                                     message_id = 0;
                                     indication_byte_1 = 0;
